@@ -1,0 +1,31 @@
+namespace OpalCalc
+{
+    /// <summary>Extra data carried by a token</summary>
+    /// <param name="degree">The polynomial degree for an operator with a polynomial
+    /// symbol</param>
+    /// <param name="specificType">specific type, used for polynomials for now</param>
+    public class udata
+    {
+        #region Fields
+
+        public int degree;
+
+        public string specificType;
+
+        #endregion Fields
+
+        #region Constructors and Destructors
+
+        /// <summary>
+        /// specificType defaults to an empty string, so callers giving only a degree get empty
+        /// text, never null.
+        /// </summary>
+        public udata(int degree, string specificType = "")
+        {
+            this.degree = degree;
+            this.specificType = specificType;
+        }
+
+        #endregion Constructors and Destructors
+    }
+}
