@@ -1,4 +1,3 @@
-using MiraTo;
 
 namespace OpalCalc{
 	// a struct optimization -- "class Col" would cause heap allocation on read/write (as it is being used like a struct -- values immediately copied and not pointed to), not pass through functions, store variables in tables (chunky unuseable mess).

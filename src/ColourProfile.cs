@@ -34,7 +34,7 @@ namespace OpalCalc
 			// Components are scaled by 255 and cast to byte with no clamping, so a channel above
 			// 1.0 (for example 2 or 1.25 in some themes) overflows instead of saturating at 255;
 			// values reaching here should already be in 0..1.
-			Color result=Color.FromArgb((byte)(c.r*255),(byte)(c.g*255),(byte)(c.b*255));
+			Color result=Color.FromArgb((byte)(c.Red*255),(byte)(c.Green*255),(byte)(c.Blue*255));
 			return result;
 		}
 		/// <summary>
@@ -48,18 +48,18 @@ namespace OpalCalc
 			// away from this grey and a negative one pulls it toward it. For example,
 			// (0.0,0.3,0.8) has luminance 0.265; at saturation 0.2 the result is
 			// (-0.053,0.293,0.693), and clamping the red channel gives (0,0.293,0.693).
-			double luminance=c.r*0.3+c.g*0.59+c.b*0.11;
-			result.r=c.r-((luminance-c.r)*saturation);
-			result.g=c.g-((luminance-c.g)*saturation);
-			result.b=c.b-((luminance-c.b)*saturation);
+			double luminance=c.Red*0.3+c.Green*0.59+c.Blue*0.11;
+			result.Red=c.Red-((luminance-c.Red)*saturation);
+			result.Green=c.Green-((luminance-c.Green)*saturation);
+			result.Blue=c.Blue-((luminance-c.Blue)*saturation);
 			// Only the lower bound is clamped here. Channels above 1.0 pass through, so the Color
 			// overload clamps the top end after scaling.
-			if(result.r<0) result.r=0;
-			if(result.g<0) result.g=0;
-			if(result.b<0) result.b=0;
-			c.r=result.r;
-			c.g=result.g;
-			c.b=result.b;
+			if(result.Red<0) result.Red=0;
+			if(result.Green<0) result.Green=0;
+			if(result.Blue<0) result.Blue=0;
+			c.Red=result.Red;
+			c.Green=result.Green;
+			c.Blue=result.Blue;
 		}
 		/// <summary>
 		/// Converts to 0..1, applies the Col overload, then clamps back to 0..255 on the way out,
@@ -69,17 +69,17 @@ namespace OpalCalc
 		void saturate(ref Color c,double saturation)
 		{
 			Col x;
-			x.r=(double)c.R/255;
-			x.g=(double)c.G/255.0;
-			x.b=(double)c.B/255.0;
+			x.Red=(double)c.R/255;
+			x.Green=(double)c.G/255.0;
+			x.Blue=(double)c.B/255.0;
 			saturate(ref x,saturation);
 			// The cast truncates rather than rounds, so even saturation 0 can lower a channel by
 			// one when the division by 255 does not round-trip exactly.
-			int result0=(int)(x.r*255);
+			int result0=(int)(x.Red*255);
 			if(result0>255) result0=255;
-			int result1=(int)(x.g*255);
+			int result1=(int)(x.Green*255);
 			if(result1>255) result1=255;
-			int result2=(int)(x.b*255);
+			int result2=(int)(x.Blue*255);
 			if(result2>255) result2=255;
 			c=Color.FromArgb(result0,result1, result2);
 		}	

@@ -1,11 +1,9 @@
 using System.Windows.Forms;
 using Jint;
 using Jint.Native;
-using MiraTo;
 using System.Resources;
 using System.IO.Compression;
 using Microsoft.Win32;
-using WshRuntimeLibrary = IWshRuntimeLibrary;
 
 namespace OpalCalc{
     public partial class Form1 : Form{

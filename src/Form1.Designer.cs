@@ -52,11 +52,11 @@ namespace OpalCalc {
                     if (variable == "Default output currency") { calculator.defaultOutputCurrency = setting; }
                     if (variable == "Don't contact web for currency info") { calculator.dontContactWeb = Convert.ToBoolean(setting); }
                     if (variable == "Notation set") { calculator.mathNotationSet = setting; }
-                    if (variable == "Font size") { OutputBox.defaultFontSize = Convert.ToDouble(setting, System.Globalization.CultureInfo.InvariantCulture); }
-                    if (variable == "Align") { OutputBox.align = Convert.ToChar(setting); }
-                    if (variable == "Font family") { OutputBox.font = setting; }
-                    if (variable == "Font bold") { OutputBox.fontbold = Convert.ToBoolean(setting); }
-                    if (variable == "Font italic") { OutputBox.fontitalic = Convert.ToBoolean(setting); }
+                    if (variable == "Font size") { rtbi.defaultFontSize = Convert.ToDouble(setting, System.Globalization.CultureInfo.InvariantCulture); }
+                    if (variable == "Align") { rtbi.align = Convert.ToChar(setting); }
+                    if (variable == "Font family") { rtbi.font = setting; }
+                    if (variable == "Font bold") { rtbi.fontbold = Convert.ToBoolean(setting); }
+                    if (variable == "Font italic") { rtbi.fontitalic = Convert.ToBoolean(setting); }
                     if (variable == "Shown X message") { calculator.shownXmessage = Convert.ToBoolean(setting); }
                     if (variable == "Print extra space") { printExtraSpace = Convert.ToInt32(setting); }
                     if (variable == "Print export gap type") { printExportGapType = setting; }
@@ -178,11 +178,11 @@ namespace OpalCalc {
             bool _oneInstance = calculator.oneInstance;
             bool _winStartup = calculator.winStartup;
             int _numberBase = calculator.numberBase;
-            double _fontSize = OutputBox.defaultFontSize;
-            char _align = OutputBox.align;
-            string _fontFamily = OutputBox.font;
-            bool _bold = OutputBox.fontbold;
-            bool _italic = OutputBox.fontitalic;
+            double _fontSize = rtbi.defaultFontSize;
+            char _align = rtbi.align;
+            string _fontFamily = rtbi.font;
+            bool _bold = rtbi.fontbold;
+            bool _italic = rtbi.fontitalic;
             string _dollarType = calculator.dollarType;
             string _outputCurrency = calculator.defaultOutputCurrency;
             string _outputTimeUnit = calculator.defaultOutputTimeUnit;
@@ -293,13 +293,13 @@ namespace OpalCalc {
             Visible = false;
             windowIsShowing = false;
             SuspendLayout();
-            Text = OutputBox.opalCalcTitle;
-            OutputBox.Font = new System.Drawing.Font(OutputBox.font, (float)(OutputBox.defaultFontSize / 2));
-            OutputBox.SelectionAlignment = OutputBox.align == 'r' ? System.Windows.Forms.HorizontalAlignment.Right : System.Windows.Forms.HorizontalAlignment.Left;
+            Text = rtbi.opalCalcTitle;
+            rtbi.Font = new System.Drawing.Font(rtbi.font, (float)(rtbi.defaultFontSize / 2));
+            rtbi.SelectionAlignment = rtbi.align == 'r' ? System.Windows.Forms.HorizontalAlignment.Right : System.Windows.Forms.HorizontalAlignment.Left;
             autoSaveToolStripMenuItem1.Checked = calculator.autoSavePrefsOnExit;
-            if (calculator.usePCsymbols && OutputBox.text != null) {
-                OutputBox.text = OutputBox.text.Replace('×', '*');
-                OutputBox.text = OutputBox.text.Replace('÷', '/');
+            if (calculator.usePCsymbols && rtbi.text != null) {
+                rtbi.text = rtbi.text.Replace('×', '*');
+                rtbi.text = rtbi.text.Replace('÷', '/');
             }
             if (calculator.updateLessOftenForLiveTimes) {
                 outputTimer.Interval = 60000;
@@ -313,8 +313,8 @@ namespace OpalCalc {
             toolStrip2.Visible = showEditMenu;
             toolStrip3.Visible = showHelpMenu;
             toolStrip1.Visible = showMainMenu;
-            OutputBox.WordWrap = wordWrap;
-            OutputBox.keepOnTop();
+            rtbi.WordWrap = wordWrap;
+            rtbi.keepOnTop();
             new wtimer();
             if (toolpos1 == "left") { toolStripContainer1.LeftToolStripPanel.Join(toolStrip1, 0); }
             if (toolpos1 == "right") { toolStripContainer1.RightToolStripPanel.Join(toolStrip1, 0); }
@@ -401,7 +401,7 @@ namespace OpalCalc {
             try {
                 ShowHideChange();
             } catch {
-                OptionsForm.hkcShowHide.Checked = false;
+                opt.hkcShowHide.Checked = false;
                 return;
             }
         }
@@ -423,7 +423,7 @@ namespace OpalCalc {
         }
 
         private void loadIcons() {
-            string startup = System.Windows.Forms.Application.StartupPath + "\\img\\";
+            string startup = System.Windows.Forms.Application.StartupPath + "/img/";
             Icon = System.Drawing.Icon.FromHandle(new System.Drawing.Bitmap(startup + "opalicon32.png").GetHicon());
             menu.Image = new System.Drawing.Bitmap(startup + "01_menu.png");
             btnNew.Image = new System.Drawing.Bitmap(startup + "10_clear.png");

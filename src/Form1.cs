@@ -87,77 +87,77 @@ namespace OpalCalc
 
                 foreach (string k in calculator.units.Keys)
                 {
-                    if (calculator.units[k].m == measure.LENGTH && calculator.units[k].defaultUnit)
+                    if (calculator.units[k].Measure == measure.LENGTH && calculator.units[k].defaultUnit)
                     {
                         mlength.Items.Add(calculator.units[k].defaultName);
                     }
-                    if (calculator.units[k].m == measure.AREA && calculator.units[k].defaultUnit)
+                    if (calculator.units[k].Measure == measure.AREA && calculator.units[k].defaultUnit)
                     {
                         marea.Items.Add(calculator.units[k].defaultName);
                     }
                     // The "euro" key is left out of the currency menu even if it is a default
                     // unit.
-                    if (calculator.units[k].m == measure.CURRENCY && calculator.units[k].defaultUnit && k != "euro")
+                    if (calculator.units[k].Measure == measure.CURRENCY && calculator.units[k].defaultUnit && k != "euro")
                     {
                         mcurrency.Items.Add(calculator.units[k].defaultName);
                     }
-                    if (calculator.units[k].m == measure.DATA && calculator.units[k].defaultUnit)
+                    if (calculator.units[k].Measure == measure.DATA && calculator.units[k].defaultUnit)
                     {
                         mdata.Items.Add(calculator.units[k].defaultName);
                     }
-                    if (calculator.units[k].m == measure.DENSITY && calculator.units[k].defaultUnit)
+                    if (calculator.units[k].Measure == measure.DENSITY && calculator.units[k].defaultUnit)
                     {
                         mdensity.Items.Add(calculator.units[k].defaultName);
                     }
-                    if (calculator.units[k].m == measure.ENERGY && calculator.units[k].defaultUnit)
+                    if (calculator.units[k].Measure == measure.ENERGY && calculator.units[k].defaultUnit)
                     {
                         menergy.Items.Add(calculator.units[k].defaultName);
                     }
-                    if (calculator.units[k].m == measure.FORCE && calculator.units[k].defaultUnit)
+                    if (calculator.units[k].Measure == measure.FORCE && calculator.units[k].defaultUnit)
                     {
                         mforce.Items.Add(calculator.units[k].defaultName);
                     }
-                    if (calculator.units[k].m == measure.LINEDENSITY && calculator.units[k].defaultUnit)
+                    if (calculator.units[k].Measure == measure.LINEDENSITY && calculator.units[k].defaultUnit)
                     {
                         mlinedensity.Items.Add(calculator.units[k].defaultName);
                     }
-                    if (calculator.units[k].m == measure.MASS && calculator.units[k].defaultUnit)
+                    if (calculator.units[k].Measure == measure.MASS && calculator.units[k].defaultUnit)
                     {
                         mmass.Items.Add(calculator.units[k].defaultName);
                     }
-                    if (calculator.units[k].m == measure.MASSSPREAD && calculator.units[k].defaultUnit)
+                    if (calculator.units[k].Measure == measure.MASSSPREAD && calculator.units[k].defaultUnit)
                     {
                         mmassspread.Items.Add(calculator.units[k].defaultName);
                     }
-                    if (calculator.units[k].m == measure.POWER && calculator.units[k].defaultUnit)
+                    if (calculator.units[k].Measure == measure.POWER && calculator.units[k].defaultUnit)
                     {
                         mpower.Items.Add(calculator.units[k].defaultName);
                     }
-                    if (calculator.units[k].m == measure.PRESSURE && calculator.units[k].defaultUnit)
+                    if (calculator.units[k].Measure == measure.PRESSURE && calculator.units[k].defaultUnit)
                     {
                         mpressure.Items.Add(calculator.units[k].defaultName);
                     }
-                    if (calculator.units[k].m == measure.SPEED && calculator.units[k].defaultUnit)
+                    if (calculator.units[k].Measure == measure.SPEED && calculator.units[k].defaultUnit)
                     {
                         mspeed.Items.Add(calculator.units[k].defaultName);
                     }
-                    if (calculator.units[k].m == measure.TIME && calculator.units[k].defaultUnit)
+                    if (calculator.units[k].Measure == measure.TIME && calculator.units[k].defaultUnit)
                     {
                         mtime.Items.Add(calculator.units[k].defaultName);
                     }
-                    if (calculator.units[k].m == measure.TORQUE && calculator.units[k].defaultUnit)
+                    if (calculator.units[k].Measure == measure.TORQUE && calculator.units[k].defaultUnit)
                     {
                         mtorque.Items.Add(calculator.units[k].defaultName);
                     }
-                    if (calculator.units[k].m == measure.VOLUME && calculator.units[k].defaultUnit)
+                    if (calculator.units[k].Measure == measure.VOLUME && calculator.units[k].defaultUnit)
                     {
                         mvolume.Items.Add(calculator.units[k].defaultName);
                     }
-                    if (calculator.units[k].m == measure.VOLUMESPREAD && calculator.units[k].defaultUnit)
+                    if (calculator.units[k].Measure == measure.VOLUMESPREAD && calculator.units[k].defaultUnit)
                     {
                         mvolspread.Items.Add(calculator.units[k].defaultName);
                     }
-                    if (calculator.units[k].m == measure.ACTIVITY && calculator.units[k].defaultUnit)
+                    if (calculator.units[k].Measure == measure.ACTIVITY && calculator.units[k].defaultUnit)
                     {
                         mactivity.Items.Add(calculator.units[k].defaultName);
                     }

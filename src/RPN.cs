@@ -1251,7 +1251,7 @@ namespace OpalCalc {
                 }
                 else {
                     if (units.ContainsKey(rpn[i])) {
-                        string s = units[rpn[i]].m.ToString();
+                        string s = units[rpn[i]].Measure.ToString();
                         ansUnits[di].Add(s, new udata(1, rpn[i]));
                     }
 

@@ -1,4 +1,3 @@
-using MiraTo;
 
 namespace OpalCalc
 {

@@ -1,5 +1,4 @@
 using System;
-using MiraTo;
 using System.Windows.Forms;
 using System.Diagnostics;
 

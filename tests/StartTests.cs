@@ -1,0 +1,13 @@
+using Xunit;
+
+namespace OpalCalc.Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void Placeholder()
+        {
+            Assert.NotNull(new Calculator());
+        }
+    }
+}
