@@ -22,7 +22,7 @@ namespace OpalCalc
     }
 
     /// <summary>The engine behind the sheet: each line of the text gets its answer in answerWhole.</summary>
-    public class Calculator
+    public partial class Calculator
     {
         public static bool debugToDisk = false;
 
@@ -160,6 +160,5 @@ namespace OpalCalc
         public string convertTokenToHelp(string token) { return ""; }
         public void create_custom_stored_user_vars_from_userVariable() { }
         public void setSymbolsBasedOnCulture(bool forcePeriod) { }
-        public void updateCurrencies(bool showResult) { }
     }
 }

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace OpalCalc
+{
+    public partial class Calculator
+    {
+        public void updateCurrencies(bool showResult) { }
+    }
+}
