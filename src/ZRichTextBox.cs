@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
@@ -7,8 +8,80 @@ namespace OpalCalc
     /// <summary>Stops and restarts a box's drawing around a batch of changes.</summary>
     public static class ZRichTextBox
     {
-        public static void suspendDrawing(RichTextBox rtb) { }
+        // The same values as Form1 declares.
+        const int WM_SETREDRAW = 11;
+        const int WM_USER = 1024;
+        const int EM_GETEVENTMASK = (WM_USER + 59);
+        const int EM_SETEVENTMASK = (WM_USER + 69);
 
-        public static void resumeDrawing(RichTextBox rtb) { }
+        [DllImport("user32.dll")]
+        static extern IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
+
+        // Set when the host has no user32 (a copy of the program without its stand-in beside it,
+        // as in a shadow-copied test run): the box is then simply drawn as it changes.
+        static bool noUser32;
+
+        static IntPtr send(RichTextBox rtb, int msg, IntPtr wParam, IntPtr lParam)
+        {
+            if (noUser32)
+            {
+                return IntPtr.Zero;
+            }
+            try
+            {
+                return SendMessage(rtb.Handle, msg, wParam, lParam);
+            }
+            catch (DllNotFoundException)
+            {
+                noUser32 = true;
+            }
+            catch (EntryPointNotFoundException)
+            {
+                noUser32 = true;
+            }
+            return IntPtr.Zero;
+        }
+
+        // Suspends nest (print suspends rtbi and then calls _update, which suspends it again), so
+        // only the outermost pair sends the messages; the event mask is kept for its resume.
+        static Dictionary<RichTextBox, int> depth = new Dictionary<RichTextBox, int>();
+        static Dictionary<RichTextBox, IntPtr> eventMask = new Dictionary<RichTextBox, IntPtr>();
+
+        public static void suspendDrawing(RichTextBox rtb)
+        {
+            int d;
+            depth.TryGetValue(rtb, out d);
+            depth[rtb] = d + 1;
+            if (d > 0 || !rtb.IsHandleCreated)
+            {
+                return;
+            }
+            send(rtb, WM_SETREDRAW, IntPtr.Zero, IntPtr.Zero);
+            eventMask[rtb] = send(rtb, EM_GETEVENTMASK, IntPtr.Zero, IntPtr.Zero);
+            send(rtb, EM_SETEVENTMASK, IntPtr.Zero, IntPtr.Zero);
+        }
+
+        public static void resumeDrawing(RichTextBox rtb)
+        {
+            int d;
+            depth.TryGetValue(rtb, out d);
+            if (d > 1)
+            {
+                depth[rtb] = d - 1;
+                return;
+            }
+            depth.Remove(rtb);
+            IntPtr mask;
+            if (eventMask.TryGetValue(rtb, out mask))
+            {
+                eventMask.Remove(rtb);
+                if (rtb.IsHandleCreated)
+                {
+                    send(rtb, EM_SETEVENTMASK, IntPtr.Zero, mask);
+                    send(rtb, WM_SETREDRAW, new IntPtr(1), IntPtr.Zero);
+                }
+            }
+            rtb.Invalidate();
+        }
     }
 }
