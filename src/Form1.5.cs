@@ -405,6 +405,11 @@ namespace OpalCalc
             this.toolStripContainer1.TopToolStripPanel.Controls.Add(this.toolStrip3);
             this.toolStripContainer1.TopToolStripPanel.Controls.Add(this.toolStrip1);
             this.toolStripContainer1.BottomToolStripPanel.Controls.Add(this.toolStrip2);
+            // The panels round the bars are painted in the colour profile too.
+            this.toolStripContainer1.TopToolStripPanel.Renderer = new ToolStripOverride();
+            this.toolStripContainer1.BottomToolStripPanel.Renderer = new ToolStripOverride();
+            this.toolStripContainer1.LeftToolStripPanel.Renderer = new ToolStripOverride();
+            this.toolStripContainer1.RightToolStripPanel.Renderer = new ToolStripOverride();
 
             // The two panes: the sheet on the left, its answers on the right
             this.rtbi.Dock = DockStyle.Fill;

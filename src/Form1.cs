@@ -833,8 +833,15 @@ namespace OpalCalc
 
         public string createAllQAAnswers(RichTextBox rtb, string[] answers, int tabSize, int space, string printExportGapType)
         {
-            string rtfStr = rtb.Rtf;
+            // Mono writes the RTF with "\n" line ends where the code below expects "\r\n", and ends
+            // the box with one more empty paragraph than the sheet has lines: both are undone here.
+            string rtfStr = rtb.Rtf.Replace("\r\n", "\n").Replace("\n", "\r\n");
             string str = rtb.Text;
+            if (str.EndsWith("\n") && str.Split('\n').Length > answers.Length)
+            {
+                str = str.Substring(0, str.Length - 1);
+                rtfStr = rtfStr.Remove(rtfStr.LastIndexOf("\\par\r\n"), 6);
+            }
             if (str.Length == 0)
             {
                 return "";
@@ -963,7 +970,13 @@ namespace OpalCalc
                 // advances once per line and picks the matching answer.
                 if (rtfStr[i] == '\\' && rtfStr[i + 1] == 'p' && rtfStr[i + 2] == 'a' && rtfStr[i + 3] == 'r' && rtfStr[i + 4] == '\r')
                 {
-                    string outStr = answers[j];
+                    // The answer goes into RTF: characters past ASCII (such as £) are escaped.
+                    StringBuilder outRtf = new StringBuilder();
+                    foreach (char c in answers[j] ?? "")
+                    {
+                        outRtf.Append(wstring.GetRtfUnicodeOfChar(c));
+                    }
+                    string outStr = outRtf.ToString();
                     // writeAnswer is always false at this point, so "\cf0 " is always written,
                     // resetting the answer to the default colour before it is placed.
                     if (!writeAnswer)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
@@ -52,6 +53,7 @@ namespace OpalCalc
         int bracketA = -1;
         int bracketB = -1;
 
+        static bool onMono = Type.GetType("Mono.Runtime") != null;
         static Regex functionDefinition = new Regex(@"^\s*([A-Za-z_]\w*)\s*\(([^)]*)\)\s*=(?!=)");
         static Regex assignment = new Regex(@"^\s*([A-Za-z_]\w*)\s*=(?!=)");
 
@@ -110,6 +112,7 @@ namespace OpalCalc
             Rtf = rtf;
             internalChange--;
             text = boxText();
+            caret = SelectionStart;
         }
 
         string boxText()
@@ -388,6 +391,13 @@ namespace OpalCalc
                 colourLine(pos, text.Substring(pos, nl - pos));
                 pos = nl + 1;
             }
+            if (WordWrap && onMono)
+            {
+                // Mono breaks a wrapped line at every colour change after the first wrap until
+                // the box lays its lines out again, which turning wrapping off and on makes it do.
+                WordWrap = false;
+                WordWrap = true;
+            }
             Select(selStart, selLength);
             internalChange--;
             ZRichTextBox.resumeDrawing(this);
@@ -504,13 +514,13 @@ namespace OpalCalc
             ColourProfile cols = calculator.colours;
             word = false;
             char c0 = token[0];
+            if (token.IndexOf('`') > 0)
+            {
+                // A number in another base, such as 2`101.
+                return cols.nbase;
+            }
             if (char.IsDigit(c0) || (c0 == calculator.pointSymbol && token.Length > 1 && char.IsDigit(token[1])))
             {
-                string lower = token.ToLowerInvariant();
-                if (lower.Length > 2 && lower[0] == '0' && (lower[1] == 'x' || lower[1] == 'b' || lower[1] == 'o'))
-                {
-                    return cols.nbase;
-                }
                 return cols.number;
             }
             if (fname != null && token == fname)
@@ -705,7 +715,20 @@ namespace OpalCalc
             rtbo.ScrollToCaret();
             rtbo.Select(index, 0);
             rtbo.ScrollToCaret();
+            if (onMono && monoScrollBar != null)
+            {
+                // Mono scrolls a box by pixels, so the input's top line can be partly hidden;
+                // its own scroll bar, there even with ScrollBars None, moves the output as far.
+                ScrollBar mine = (ScrollBar)monoScrollBar.GetValue(this);
+                ScrollBar theirs = (ScrollBar)monoScrollBar.GetValue(rtbo);
+                if (mine != null && theirs != null)
+                {
+                    theirs.Value = Math.Max(theirs.Minimum, Math.Min(mine.Value, theirs.Maximum));
+                }
+            }
         }
+
+        static FieldInfo monoScrollBar = typeof(TextBoxBase).GetField("vscroll", BindingFlags.NonPublic | BindingFlags.Instance);
 
         // ==========================
         // Font and zoom
@@ -899,27 +922,32 @@ namespace OpalCalc
         public void InsertDate(bool utc)
         {
             DateTime now = utc ? DateTime.UtcNow : DateTime.Now;
-            insertAfterAt(now.ToShortDateString());
+            insertAfterAt(DateCalc.dateText(now));
         }
 
         public void InsertTime(bool utc)
         {
             DateTime now = utc ? DateTime.UtcNow : DateTime.Now;
-            insertAfterAt(now.ToLongTimeString());
+            insertAfterAt(DateCalc.timeText(now));
         }
 
         public void InsertDateTime(bool utc)
         {
             DateTime now = utc ? DateTime.UtcNow : DateTime.Now;
-            insertAfterAt(now.ToShortDateString() + " " + now.ToLongTimeString());
+            insertAfterAt(DateCalc.dateTimeText(now));
         }
 
         /// <summary>Inserts s at the caret, with the '@' that starts a date unless the line has one.</summary>
         void insertAfterAt(string s)
         {
+            int start = Math.Min(SelectionStart, text.Length);
             if (!lineAt(getLineNumber()).Contains("@"))
             {
                 s = "@" + s;
+            }
+            else if (start > 0 && !char.IsWhiteSpace(text[start - 1]) && text[start - 1] != '@')
+            {
+                s = " " + s;
             }
             replaceSelection(s, s.Length);
         }

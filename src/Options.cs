@@ -36,10 +36,9 @@ namespace OpalCalc
             this.calculator = calculator;
             Text = "Options";
             StartPosition = FormStartPosition.Manual;
-            ClientSize = new Size(540, 400);
+            ClientSize = new Size(600, 400);
             MaximizeBox = false;
             tabs.Dock = DockStyle.Fill;
-            tabs.Multiline = true;
             Controls.Add(tabs);
 
             addSheetSyntax();
@@ -81,7 +80,7 @@ namespace OpalCalc
 
         private void addSheetSyntax()
         {
-            newPage("Sheet syntax");
+            newPage("Syntax");
             addCheck("Use PC symbols", "Keep * and / as typed (not × and ÷)", () => calculator.usePCsymbols, v => { calculator.usePCsymbols = v; recalc(); });
             addCheck("Use x key as multiplication", "The x key means multiply (×)", () => calculator.xAsMult, v => { calculator.xAsMult = v; recalc(); });
             addCheck("Use # key as plus", "The # key means plus (+)", () => calculator.hashAsPlus, v => { calculator.hashAsPlus = v; recalc(); });
@@ -118,7 +117,7 @@ namespace OpalCalc
 
         private void addUnits()
         {
-            newPage("Units and currencies");
+            newPage("Units, money");
             addCheck("Use units and constants", "Use units and constants", () => calculator.useConstantsUnits, v => { calculator.useConstantsUnits = v; recalc(); });
             string[] dollars = { "usd", "cad", "aud", "nzd", "hkd", "sgd", "twd", "mxn" };
             addChoice("Dollar type", "The $ sign means", dollars, dollars, true, () => calculator.dollarType, v => { calculator.dollarType = v; recalc(); });
@@ -134,7 +133,7 @@ namespace OpalCalc
 
         private void addDates()
         {
-            newPage("Dates and times");
+            newPage("Dates");
             string[] formats = { "F", "g", "G", "d", "D" };
             string[] formatNames = { "Full (Thu 25 Dec 2014 00:00:00)", "Short date and time", "Short date and long time", "Short date", "Long date" };
             addChoice("Date/time output format", "Show dates as", formats, formatNames, false, () => calculator.dateTimeOutputFormat, v => { calculator.dateTimeOutputFormat = v; recalc(); });
@@ -151,7 +150,7 @@ namespace OpalCalc
 
         private void addFiles()
         {
-            newPage("Files and start-up");
+            newPage("Start-up");
             addChoice("Save mode", "Ask to save the sheet on closing", saveModes, saveModes, false, () => calculator.saveMode, v => calculator.saveMode = v);
             addCheck("Load last session on startup", "Load the last session on start-up", () => calculator.autoloadStartup, v => calculator.autoloadStartup = v);
             addCheck("Auto save prefs on exit", "Save these options on exit", () => calculator.autoSavePrefsOnExit, v =>
@@ -206,7 +205,7 @@ namespace OpalCalc
 
         private void addFontAndColours()
         {
-            newPage("Font and colours");
+            newPage("Font, colours");
             addButton("Choose the font...", chooseFont);
             fontName.Location = new Point(260, y - 27);
             fontName.AutoSize = true;
@@ -224,7 +223,7 @@ namespace OpalCalc
 
         private void addPrinting()
         {
-            newPage("Printing and export");
+            newPage("Printing");
             addChoice("Print export gap type", "Between sum and answer", gapTypes, gapTypes, false, () => Program.frm.printExportGapType, v => Program.frm.printExportGapType = v);
             addNumber("Print extra space", "Extra space before answers", 0, 100, 0, 1, () => Program.frm.printExtraSpace, v => Program.frm.printExtraSpace = (int)v);
             addNumber("Print margin left", "Left margin (1/100 inch)", 0, 1000, 0, 10, () => (decimal)Program.frm.printMarginLeft, v => Program.frm.printMarginLeft = (double)v);

@@ -38,6 +38,11 @@ namespace OpalCalc.Tests
                 Assert.Equal("Scientific", form.calculator.mathNotationSet);
                 notation.SelectedItem = "Custom";
                 Assert.True(form.notationForm.Visible);
+
+                // The custom notation's window changes the answers.
+                find<NumericUpDown>(form.notationForm, "roundPlace").Value = 2;
+                form.calculator.createAnswers("5/3");
+                Assert.Equal("1.67", form.calculator.answerWhole[0]);
             }
             finally
             {
@@ -51,7 +56,7 @@ namespace OpalCalc.Tests
             Form1 form = TestSetup.StartForm();
             try
             {
-                form.rtbi.text = "1+1\n2*3";
+                form.rtbi.text = "1+1\n£2*3";
                 form.rtbi.surgery(0, true);
                 form.rtbi._update();
                 DateTime end = DateTime.Now.AddSeconds(10);
@@ -59,12 +64,12 @@ namespace OpalCalc.Tests
                 {
                     Application.DoEvents();
                 }
-                form.calculator.answerWhole = new string[] { "2", "6" };
+                form.calculator.answerWhole = new string[] { "2", "£6.00" };
                 form.printExportGapType = "Tab";
                 form.showAllQA();
                 string[] lines = form.allQaList.txtAllQAb.Text.Split('\n');
                 Assert.Equal("1+1\t2", lines[0]);
-                Assert.Equal("2*3\t6", lines[1]);
+                Assert.Equal("£2*3\t£6.00", lines[1]);
 
                 form.allQaList.Location = new Point(123, 77);
                 Assert.Equal(123, form.qalocx);
