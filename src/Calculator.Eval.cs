@@ -83,8 +83,13 @@ namespace OpalCalc
         List<Val> values = new List<Val>();
         int depth;
 
+        /// <summary>
+        /// Functions that only the engine writes: zplain is a typed bracket (a percentage in it
+        /// becomes a plain number: "(50%)" is 0.5), zgrp a bracket the rules add, zpct "(x)%" and
+        /// zpctof "a%b".
+        /// </summary>
         static readonly Dictionary<string, int> internalFuncs = new Dictionary<string, int> {
-            { "zplain", 1 }, { "zgrp", 1 }, { "zpct", 1 }, { "zpctof", 2 }, { "zbool", 1 } };
+            { "zplain", 1 }, { "zgrp", 1 }, { "zpct", 1 }, { "zpctof", 2 } };
 
         Dictionary<string, fdata> rpnFuncs;
         Dictionary<string, fdata> noFuncs = new Dictionary<string, fdata>();
@@ -121,7 +126,7 @@ namespace OpalCalc
             depth = 0;
             expr = toInvariant(expr);
 
-            Match rem = Regex.Match(expr, @"^(.*)[/÷](.*?)\s*rem\s*$", RegexOptions.IgnoreCase);
+            Match rem = Regex.Match(expr, @"^(.*)[/÷](.*?)\s*(?<![^\W\d_])rem\s*$", RegexOptions.IgnoreCase);
             if (rem.Success)
             {
                 return remainderLine(rem.Groups[1].Value, rem.Groups[2].Value);
@@ -313,9 +318,31 @@ namespace OpalCalc
             }
             else
             {
-                s = Regex.Replace(s, @"(?<![\d,.`])(\d{1,3})((?:,\d{3})+)(?![\d,])(?!\.\d*,)", m => m.Groups[1].Value + m.Groups[2].Value.Replace(",", ""));
+                string text = s;
+                s = Regex.Replace(s, @"(?<![\d,.`])(\d{1,3})((?:,\d{3})+)(?!\d)(?!\.\d*,)", m => insideCall(text, m.Index) ? m.Value : m.Groups[1].Value + m.Groups[2].Value.Replace(",", ""));
             }
             return s;
+        }
+
+        /// <summary>Whether index is inside the brackets of a function of more than one value, where "max(100,200)" is two values.</summary>
+        bool insideCall(string s, int index)
+        {
+            int level = 0;
+            for (int i = index - 1; i >= 0; i--)
+            {
+                if (s[i] == ')') { level++; }
+                if (s[i] == '(')
+                {
+                    if (level == 0)
+                    {
+                        Match name = Regex.Match(s.Substring(0, i), @"([^\W\d]\w*)\s*$");
+                        string f = name.Success ? mapFunctionName(name.Groups[1].Value.ToLowerInvariant()) : "";
+                        return name.Success && !(builtinFuncs.ContainsKey(f) && builtinFuncs[f].numParams == 1);
+                    }
+                    level--;
+                }
+            }
+            return false;
         }
 
         // ------------------------------------------------------------------ words into items
@@ -403,6 +430,10 @@ namespace OpalCalc
                     vdata v = findVar(t);
                     bool known = v != null || (useSpecialVars && builtinSpecial.Contains(lw)) || customFuncs.ContainsKey(key) || builtinFuncs.ContainsKey(fname) || units.ContainsKey(lw) || builtinConstants.ContainsKey(lw);
                     string split = known ? null : Array.Find(splittableWords, w => lw.Length > w.Length && lw.StartsWith(w));
+                    if (!known && xAsMult && lw.Length > 1 && lw[0] == 'x' && char.IsDigit(lw[1]))
+                    {
+                        split = "x";
+                    }
                     if (split != null)
                     {
                         StringBuilder rest = new StringBuilder(t.Substring(split.Length));
@@ -543,7 +574,10 @@ namespace OpalCalc
             parenlessCalls(items);
             topLevelCommas(items, false);
             tidy(items);
-            lineTerms = items.FindAll(it => it.kind == ItemKind.Number).Count;
+            if (depth == 0 && !translating)
+            {
+                lineTerms = items.FindAll(it => it.kind == ItemKind.Number).Count;
+            }
             percentsAndFactorials(items);
             groupDivisors(items);
             impliedMultiplication(items);

@@ -9,8 +9,8 @@ namespace OpalCalc
 {
     /// <summary>
     /// Own functions. "f(x,y) = x+y+1" on the sheet is kept in customFuncs (its JavaScript code
-    /// and its readable form) and in userFunctions.txt; the JavaScript functions of that file are
-    /// loaded at start. All of them run in Jint. A call's answer carries the units of its first
+    /// and its readable form; "Save user functions" writes the code to userFunctions.txt), and the
+    /// JavaScript functions of that file are loaded at start. All of them run in Jint. A call's answer carries the units of its first
     /// value, as RPN.discoverUnitType has it for own functions.
     /// </summary>
     public partial class Calculator
@@ -20,9 +20,6 @@ namespace OpalCalc
             "export", "extends", "false", "finally", "for", "function", "if", "implements", "import", "in", "instanceof",
             "interface", "let", "new", "null", "package", "private", "protected", "public", "return", "static", "super",
             "switch", "this", "throw", "true", "try", "typeof", "var", "void", "while", "with", "yield", "arguments", "eval" };
-
-        /// <summary>The readable form of a function of the sheet is kept after this mark in userFunctions.txt.</summary>
-        const string calcFormMark = " // calc: ";
 
         Jint.Engine javascript;
         /// <summary>The JavaScript name of each own function, by its key in customFuncs.</summary>
@@ -34,7 +31,7 @@ namespace OpalCalc
         bool translating;
         bool translationFailed;
 
-        /// <summary>"f(x,y) = x+y+1": keeps the function (in customFuncs and userFunctions.txt) and answers "&lt;function&gt;".</summary>
+        /// <summary>"f(x,y) = x+y+1": keeps the function in customFuncs and answers "&lt;function&gt;".</summary>
         string defineFunction(string name, string parameters, string body)
         {
             List<string> names = new List<string>();
@@ -66,26 +63,9 @@ namespace OpalCalc
                 customFuncs[key] = f;
                 javascriptNames.Remove(key);
                 javascriptRun.Remove(key);
-                storeUserFunction(name, f.code, name + "(" + string.Join(",", names.ToArray()) + ") = " + body);
                 rememberToAddToGUImenu = true;
             }
             return "<function>";
-        }
-
-        /// <summary>Keeps a function of the sheet in userFunctions.txt, as its code and, after the mark, as typed.</summary>
-        void storeUserFunction(string name, string code, string readable)
-        {
-            try
-            {
-                string path = userPath + "userFunctions.txt";
-                List<string> lines = new List<string>(File.Exists(path) ? File.ReadAllLines(path) : wstring.toNewlineCarriageReturns(Form1.userFunctionsDefaultText).Split('\n'));
-                lines.RemoveAll(l => l.StartsWith("function " + name + "(") && l.Contains(calcFormMark));
-                lines.Add(code + calcFormMark + readable);
-                File.WriteAllText(path, wstring.toNotepadCarriageReturns(string.Join("\n", lines.ToArray())));
-            }
-            catch (Exception)
-            {
-            }
         }
 
         /// <summary>Loads userFunctions.txt (written from Form1.userFunctionsDefaultText when missing) into customFuncs.</summary>
@@ -107,28 +87,16 @@ namespace OpalCalc
             {
                 return;
             }
-            StringBuilder script = new StringBuilder();
-            List<string> sheetFunctions = new List<string>();
-            foreach (string raw in wstring.toNewlineCarriageReturns(text).Split('\n'))
-            {
-                int mark = raw.IndexOf(calcFormMark);
-                if (mark >= 0)
-                {
-                    sheetFunctions.Add(raw.Substring(mark + calcFormMark.Length));
-                    continue;
-                }
-                script.Append(raw).Append('\n');
-            }
+            string all = wstring.toNewlineCarriageReturns(text);
             try
             {
-                javascript.Execute(script.ToString());
+                javascript.Execute(all);
             }
             catch (Exception)
             {
                 help = "Error in userFunctions.txt";
-                script.Clear();
+                return;
             }
-            string all = script.ToString();
             foreach (Match m in Regex.Matches(all, @"function\s+([^\W\d]\w*)\s*\(([^)]*)\)"))
             {
                 string name = m.Groups[1].Value;
@@ -138,14 +106,6 @@ namespace OpalCalc
                 string key = caseSensitiveCustomVars ? name : name.ToLowerInvariant();
                 customFuncs[key] = new fdata(code.Trim(), name + " (" + m.Groups[2].Value + ")", name + "(" + m.Groups[2].Value + ")", "Own function (userFunctions.txt)", null, true, ps.Length);
                 javascriptNames[key] = name;
-            }
-            foreach (string readable in sheetFunctions)
-            {
-                Match s = Regex.Match(readable, @"^([^\W\d][\w\\₀-₉²³]*)\(([^()]*)\)\s*=(.*)$");
-                if (s.Success)
-                {
-                    defineFunction(s.Groups[1].Value, s.Groups[2].Value, s.Groups[3].Value.Trim());
-                }
             }
         }
 

@@ -53,7 +53,6 @@ namespace OpalCalc
         int bracketA = -1;
         int bracketB = -1;
 
-        static bool onMono = Type.GetType("Mono.Runtime") != null;
         static Regex functionDefinition = new Regex(@"^\s*([A-Za-z_]\w*)\s*\(([^)]*)\)\s*=(?!=)");
         static Regex assignment = new Regex(@"^\s*([A-Za-z_]\w*)\s*=(?!=)");
 
@@ -89,21 +88,27 @@ namespace OpalCalc
             sb.Append(" ");
             foreach (char c in text)
             {
-                if (c == '\\' || c == '{' || c == '}')
-                {
-                    sb.Append("\\" + c);
-                }
-                else if (c == '\n')
-                {
-                    sb.Append("\\par ");
-                }
-                else
-                {
-                    sb.Append(wstring.GetRtfUnicodeOfChar(c));
-                }
+                sb.Append(rtfChar(c));
             }
             sb.Append("}");
             return sb.ToString();
+        }
+
+        static string rtfChar(char c)
+        {
+            if (c == '\\' || c == '{' || c == '}')
+            {
+                return "\\" + c;
+            }
+            if (c == '\n')
+            {
+                return "\\par\n";
+            }
+            if (c == '\t')
+            {
+                return "\\tab ";
+            }
+            return wstring.GetRtfUnicodeOfChar(c);
         }
 
         public void writeRtfToInput(string rtf)
@@ -372,14 +377,19 @@ namespace OpalCalc
             {
                 end = text.Length;
             }
-            int selStart = SelectionStart;
-            int selLength = SelectionLength;
-            ZRichTextBox.suspendDrawing(this);
-            internalChange++;
+            // Colouring many lines one run at a time is slow, so they are written as RTF at once.
+            bool asRtf = wstring.countCharInString(text.Substring(start, end - start), '\n') >= 40;
+            if (asRtf)
+            {
+                start = 0;
+                end = text.Length;
+            }
             int a, b;
             matchingBracket(out a, out b);
             bracketA = a;
             bracketB = b;
+            shadeStart = start;
+            shade = new Color[end - start];
             int pos = start;
             while (pos <= end)
             {
@@ -391,26 +401,108 @@ namespace OpalCalc
                 colourLine(pos, text.Substring(pos, nl - pos));
                 pos = nl + 1;
             }
-            if (WordWrap && onMono)
+
+            int selStart = SelectionStart;
+            int selLength = SelectionLength;
+            ZRichTextBox.suspendDrawing(this);
+            internalChange++;
+            try
             {
-                // Mono breaks a wrapped line at every colour change after the first wrap until
-                // the box lays its lines out again, which turning wrapping off and on makes it do.
-                WordWrap = false;
-                WordWrap = true;
+                if (asRtf)
+                {
+                    int scroll = monoScroll(this);
+                    Rtf = colouredRtf();
+                    monoScroll(this, scroll);
+                }
+                else
+                {
+                    int run = 0;
+                    for (int i = 1; i <= shade.Length; i++)
+                    {
+                        if (i == shade.Length || shade[i] != shade[run])
+                        {
+                            Select(start + run, i - run);
+                            SelectionColor = shade[run];
+                            run = i;
+                        }
+                    }
+                }
+                Select(selStart, selLength);
             }
-            Select(selStart, selLength);
-            internalChange--;
-            ZRichTextBox.resumeDrawing(this);
+            finally
+            {
+                internalChange--;
+                ZRichTextBox.resumeDrawing(this);
+                shade = null;
+            }
         }
+
+        // The colours of text[shadeStart..], a character each, while recolour works them out.
+        Color[] shade;
+        int shadeStart;
 
         void paint(int start, int length, Col c)
         {
-            if (length <= 0)
+            Color k = colour(c);
+            for (int i = Math.Max(start, shadeStart); i < start + length && i - shadeStart < shade.Length; i++)
             {
-                return;
+                shade[i - shadeStart] = k;
             }
-            Select(start, length);
-            SelectionColor = colour(c);
+        }
+
+        /// <summary>The whole sheet as RTF in the box's font, coloured as shade says.</summary>
+        string colouredRtf()
+        {
+            List<Color> table = new List<Color>();
+            StringBuilder body = new StringBuilder();
+            Color last = Color.Empty;
+            for (int i = 0; i < text.Length; i++)
+            {
+                if (shade[i] != last || i == 0)
+                {
+                    last = shade[i];
+                    int n = table.IndexOf(last);
+                    if (n < 0)
+                    {
+                        table.Add(last);
+                        n = table.Count - 1;
+                    }
+                    body.Append("\\cf" + (n + 1) + " ");
+                }
+                body.Append(rtfChar(text[i]));
+            }
+            StringBuilder sb = new StringBuilder();
+            sb.Append("{\\rtf1\\ansi\\deff0{\\fonttbl{\\f0\\fnil " + Font.Name + ";}}{\\colortbl ;");
+            foreach (Color k in table)
+            {
+                sb.Append("\\red" + k.R + "\\green" + k.G + "\\blue" + k.B + ";");
+            }
+            sb.Append("}\\pard\\f0\\fs" + Math.Round(Font.SizeInPoints * 2));
+            sb.Append(Font.Bold ? "\\b" : "");
+            sb.Append(Font.Italic ? "\\i" : "");
+            sb.Append(" ");
+            sb.Append(body.ToString());
+            sb.Append("}");
+            return sb.ToString();
+        }
+
+        // Mono scrolls a box by pixels through its own scroll bar, which is there even with
+        // ScrollBars None; it is read and set here, as Windows has no such field.
+        static FieldInfo monoScrollBar = typeof(TextBoxBase).GetField("vscroll", BindingFlags.NonPublic | BindingFlags.Instance);
+
+        static int monoScroll(TextBoxBase box)
+        {
+            ScrollBar bar = monoScrollBar != null ? monoScrollBar.GetValue(box) as ScrollBar : null;
+            return bar != null ? bar.Value : -1;
+        }
+
+        static void monoScroll(TextBoxBase box, int value)
+        {
+            ScrollBar bar = monoScrollBar != null ? monoScrollBar.GetValue(box) as ScrollBar : null;
+            if (bar != null && value >= 0)
+            {
+                bar.Value = Math.Max(bar.Minimum, Math.Min(value, bar.Maximum));
+            }
         }
 
         /// <summary>Some profiles give channels above 1, which ToDrawingColor would overflow.</summary>
@@ -548,13 +640,14 @@ namespace OpalCalc
                 {
                     return cols.variable;
                 }
-                if (calculator.units.ContainsKey(token))
-                {
-                    return cols.units;
-                }
+                // "in" and the like are words of conversion before they are units.
                 if (calculator.operatorWords.Contains(t))
                 {
                     return cols.operatorWord;
+                }
+                if (calculator.units.ContainsKey(token))
+                {
+                    return cols.units;
                 }
                 if (calculator.builtinSpecial.Contains(t))
                 {
@@ -715,20 +808,10 @@ namespace OpalCalc
             rtbo.ScrollToCaret();
             rtbo.Select(index, 0);
             rtbo.ScrollToCaret();
-            if (onMono && monoScrollBar != null)
-            {
-                // Mono scrolls a box by pixels, so the input's top line can be partly hidden;
-                // its own scroll bar, there even with ScrollBars None, moves the output as far.
-                ScrollBar mine = (ScrollBar)monoScrollBar.GetValue(this);
-                ScrollBar theirs = (ScrollBar)monoScrollBar.GetValue(rtbo);
-                if (mine != null && theirs != null)
-                {
-                    theirs.Value = Math.Max(theirs.Minimum, Math.Min(mine.Value, theirs.Maximum));
-                }
-            }
+            // Mono scrolls by pixels, so the input's top line can be partly hidden; the output
+            // is moved as far.
+            monoScroll(rtbo, monoScroll(this));
         }
-
-        static FieldInfo monoScrollBar = typeof(TextBoxBase).GetField("vscroll", BindingFlags.NonPublic | BindingFlags.Instance);
 
         // ==========================
         // Font and zoom
