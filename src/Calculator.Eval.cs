@@ -352,6 +352,8 @@ namespace OpalCalc
 
         static readonly string[] splittableWords = { "plus", "minus", "times", "of", "per" };
 
+        const string superscripts = "⁰¹²³⁴⁵⁶⁷⁸⁹⁻";
+
         string mapFunctionName(string lw)
         {
             return lw == "if" ? "zif" : lw == "modulus" ? "mod" : lw;
@@ -502,6 +504,27 @@ namespace OpalCalc
                     continue;
                 }
                 afterUnknown = false;
+                if (superscripts.IndexOf(c) >= 0)
+                {
+                    // a power written in superscript: 3², 4¹⁵, 5⁻⁵
+                    StringBuilder power = new StringBuilder();
+                    for (; i < tokens.Count && tokens[i].Length == 1 && superscripts.IndexOf(tokens[i][0]) >= 0; i++)
+                    {
+                        power.Append("0123456789-"[superscripts.IndexOf(tokens[i][0])]);
+                    }
+                    i--;
+                    items.Add(new Item(ItemKind.Op, "^"));
+                    if (power[0] == '-')
+                    {
+                        items.Add(new Item(ItemKind.Op, "-"));
+                        power.Remove(0, 1);
+                    }
+                    if (power.Length > 0)
+                    {
+                        items.Add(new Item(ItemKind.Number, power.ToString()));
+                    }
+                    continue;
+                }
                 switch (t)
                 {
                 case "(":

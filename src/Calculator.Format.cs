@@ -190,41 +190,57 @@ namespace OpalCalc
             return m.ToString("0." + new string('#', Math.Max(decimals, 1)), nf) + "E" + e3.ToString(CultureInfo.InvariantCulture);
         }
 
-        /// <summary>The notation window's own settings.</summary>
+        /// <summary>
+        /// The notation window's own settings: a notation, rounding to roundPlace decimals
+        /// (round, floor or ceiling), trailing zeros, a thousands separator, padding of the whole
+        /// part and of the decimals, and where the exponent form starts.
+        /// </summary>
         string customNotation(double d, bool money, NumberFormatInfo nf)
         {
             CustomNotation c = mathCustomNotation;
-            nf.NumberGroupSeparator = c.tcomma ?? "";
             int place = Math.Max(0, Math.Min(15, c.roundPlace));
-            double r = d;
-            if (c.roundMode == "Floor")
+            double scale = Math.Pow(10, place);
+            double r;
+            switch (c.roundMode)
             {
-                r = Math.Floor(d * Math.Pow(10, place)) / Math.Pow(10, place);
-            }
-            else if (c.roundMode == "Ceiling")
-            {
-                r = Math.Ceiling(d * Math.Pow(10, place)) / Math.Pow(10, place);
-            }
-            else
-            {
+            case "Floor":
+                r = Math.Floor(d * scale) / scale;
+                break;
+            case "Ceiling":
+                r = Math.Ceiling(d * scale) / scale;
+                break;
+            default:
                 r = Math.Round(d, place, MidpointRounding.AwayFromZero);
-            }
-            double a = Math.Abs(r);
-            if (a != 0 && (a >= Math.Pow(10, c.sciMajThreshold) || a < Math.Pow(10, -c.sciDecThreshold)))
-            {
-                return r.ToString("0." + new string('#', Math.Max(1, place)) + "E+000", nf);
+                break;
             }
             string decimals = place > 0 ? "." + new string(c.removeExcessZeros ? '#' : '0', place) : "";
-            string s = r.ToString((c.tcomma != "" ? "#,##0" : "0") + decimals, nf);
-            if (c.paddingMaj && c.padleft > 0)
+            bool grouping = !string.IsNullOrEmpty(c.tcomma);
+            nf.NumberGroupSeparator = grouping ? c.tcomma : nf.NumberGroupSeparator;
+            double a = Math.Abs(r);
+            bool exponent = c.notation == "Scientific" || (c.notation == "Auto" && a != 0 && (a >= Math.Pow(10, c.sciMajThreshold) || a < Math.Pow(10, -c.sciDecThreshold)));
+            if (c.notation == "Engineering")
             {
-                s = s.PadLeft(c.padleft, c.padsymbol);
+                return engineering(r, nf);
             }
-            if (c.paddingDec && c.padright > 0)
+            if (exponent)
             {
-                s = s.PadRight(c.padright, c.padsymbol);
+                return d.ToString("0" + decimals + "E+000", nf);
             }
-            return s;
+            string s = r.ToString((grouping ? "#,##0" : "0") + decimals, nf);
+            string sign = s.StartsWith("-") ? "-" : "";
+            s = s.TrimStart('-');
+            int point = s.IndexOf(nf.NumberDecimalSeparator, StringComparison.Ordinal);
+            string whole = point < 0 ? s : s.Substring(0, point);
+            string fraction = point < 0 ? "" : s.Substring(point + nf.NumberDecimalSeparator.Length);
+            if (c.paddingMaj && whole.Length < c.padleft)
+            {
+                whole = whole.PadLeft(c.padleft, c.padsymbol);
+            }
+            if (c.paddingDec && fraction.Length < c.padright)
+            {
+                fraction = fraction.PadRight(c.padright, c.padsymbol);
+            }
+            return sign + whole + (fraction != "" ? nf.NumberDecimalSeparator + fraction : "");
         }
     }
 }

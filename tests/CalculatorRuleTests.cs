@@ -121,5 +121,28 @@ namespace OpalCalc.Tests
             c.createAnswers("2+2\n'note\n\nhello");
             Assert.Equal("4", c.returnLastNonBlankAnswer(3));
         }
+
+        [Fact]
+        public void TheCustomNotationRoundsAndPads()
+        {
+            Calculator c = newCalculator();
+            c.mathNotationSet = "Custom";
+            c.mathCustomNotation.roundPlace = 2;
+            c.mathCustomNotation.roundMode = "Floor";
+            c.mathCustomNotation.removeExcessZeros = false;
+            c.mathCustomNotation.tcomma = "";
+            c.mathCustomNotation.paddingMaj = true;
+            c.mathCustomNotation.padleft = 4;
+            c.createAnswers("5/3\n12345.678");
+            Assert.Equal(new[] { "0001.66", "12345.67" }, c.answerWhole);
+        }
+
+        [Fact]
+        public void SuperscriptDigitsArePowers()
+        {
+            Calculator c = newCalculator();
+            c.createAnswers("3²\n(2+2)⁻¹");
+            Assert.Equal(new[] { "9", "0.25" }, c.answerWhole);
+        }
     }
 }
