@@ -186,6 +186,8 @@ namespace OpalCalc
         public void createAnswers(string text)
         {
             string[] lines = wstring.toNewlineCarriageReturns(text ?? "").Split('\n');
+            // "$" follows dollarType, which the prefs and the Options window set.
+            applyDollarType();
             int namesBefore = customTempVars.Count + customFuncs.Count;
             StringComparer comparer = caseSensitiveCustomVars ? StringComparer.Ordinal : StringComparer.OrdinalIgnoreCase;
             customTempVars = new Dictionary<string, vdata>(comparer);

@@ -289,6 +289,20 @@ namespace OpalCalc
             base.OnKeyDown(e);
         }
 
+        /// <summary>A new font takes the colours off the text, so they are put back.</summary>
+        public override Font Font
+        {
+            get
+            {
+                return base.Font;
+            }
+            set
+            {
+                base.Font = value;
+                _update();
+            }
+        }
+
         protected override void OnVScroll(EventArgs e)
         {
             base.OnVScroll(e);
@@ -847,7 +861,6 @@ namespace OpalCalc
             {
                 rtbo.Font = new Font(font, (float)(defaultFontSize / 2), fontStyle());
             }
-            _update();
             zooming = false;
             MasterUpdate();
         }

@@ -18,31 +18,6 @@ namespace OpalCalc
         [DllImport("user32.dll")]
         static extern IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
 
-        // Set when the host has no user32 (a copy of the program without its stand-in beside it,
-        // as in a shadow-copied test run): the box is then simply drawn as it changes.
-        static bool noUser32;
-
-        static IntPtr send(RichTextBox rtb, int msg, IntPtr wParam, IntPtr lParam)
-        {
-            if (noUser32)
-            {
-                return IntPtr.Zero;
-            }
-            try
-            {
-                return SendMessage(rtb.Handle, msg, wParam, lParam);
-            }
-            catch (DllNotFoundException)
-            {
-                noUser32 = true;
-            }
-            catch (EntryPointNotFoundException)
-            {
-                noUser32 = true;
-            }
-            return IntPtr.Zero;
-        }
-
         // Mono draws the box itself, so the stand-in's answer changes nothing there; its own text
         // document has the same switch, which also keeps it from breaking a wrapped line at every
         // colour change. Windows' box has no such field.
@@ -81,15 +56,19 @@ namespace OpalCalc
             {
                 return;
             }
-            send(rtb, WM_SETREDRAW, IntPtr.Zero, IntPtr.Zero);
-            eventMask[rtb] = send(rtb, EM_GETEVENTMASK, IntPtr.Zero, IntPtr.Zero);
-            send(rtb, EM_SETEVENTMASK, IntPtr.Zero, IntPtr.Zero);
+            SendMessage(rtb.Handle, WM_SETREDRAW, IntPtr.Zero, IntPtr.Zero);
+            eventMask[rtb] = SendMessage(rtb.Handle, EM_GETEVENTMASK, IntPtr.Zero, IntPtr.Zero);
+            SendMessage(rtb.Handle, EM_SETEVENTMASK, IntPtr.Zero, IntPtr.Zero);
         }
 
         public static void resumeDrawing(RichTextBox rtb)
         {
             int d;
             depth.TryGetValue(rtb, out d);
+            if (d == 0)
+            {
+                return;
+            }
             if (d > 1)
             {
                 depth[rtb] = d - 1;
@@ -103,8 +82,8 @@ namespace OpalCalc
                 eventMask.Remove(rtb);
                 if (rtb.IsHandleCreated)
                 {
-                    send(rtb, EM_SETEVENTMASK, IntPtr.Zero, mask);
-                    send(rtb, WM_SETREDRAW, new IntPtr(1), IntPtr.Zero);
+                    SendMessage(rtb.Handle, EM_SETEVENTMASK, IntPtr.Zero, mask);
+                    SendMessage(rtb.Handle, WM_SETREDRAW, new IntPtr(1), IntPtr.Zero);
                 }
             }
             rtb.Invalidate();

@@ -45,19 +45,10 @@ namespace OpalCalc.Tests
         public void TypedSumsGetTheirAnswersLevelWithThem()
         {
             SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-            TestSetup.NewUserFolder();
-            Form1 form = new Form1();
-            Program.frm = form;
+            Form1 form = TestSetup.StartForm();
             try
             {
-                form.calculator = new Calculator();
-                form.rtbi.SetRTBO(form.rtbo, form.calculator);
-                form.ClientSize = new System.Drawing.Size(500, 400);
-                var h = form.Handle;
                 OpalTextBox rtbi = form.rtbi;
-                h = rtbi.Handle;
-                h = form.rtbo.Handle;
-                form.eventLock = false;
                 rtbi.WordWrap = true;
                 string sheet = "1+1\n2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2\n3*3";
                 // A line at a time: Mono's own box misplaces a character typed where a line wraps.
@@ -79,7 +70,7 @@ namespace OpalCalc.Tests
             }
             finally
             {
-                form.Dispose();
+                form.quitRoutine();
                 Program.frm = null;
             }
         }
