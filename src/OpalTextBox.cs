@@ -53,6 +53,7 @@ namespace OpalCalc
         int bracketA = -1;
         int bracketB = -1;
 
+        static bool onMono = Type.GetType("Mono.Runtime") != null;
         static Regex functionDefinition = new Regex(@"^\s*([A-Za-z_]\w*)\s*\(([^)]*)\)\s*=(?!=)");
         static Regex assignment = new Regex(@"^\s*([A-Za-z_]\w*)\s*=(?!=)");
 
@@ -298,8 +299,18 @@ namespace OpalCalc
             }
             set
             {
+                // Mono can fail laying out wrapped lines in a new font while they are coloured,
+                // so they are unwrapped until the colours are back on.
+                bool wrap = WordWrap;
+                internalChange++;
+                if (onMono)
+                {
+                    WordWrap = false;
+                }
                 base.Font = value;
                 _update();
+                WordWrap = wrap;
+                internalChange--;
             }
         }
 
@@ -392,7 +403,7 @@ namespace OpalCalc
                 end = text.Length;
             }
             // Colouring many lines one run at a time is slow, so they are written as RTF at once.
-            bool asRtf = wstring.countCharInString(text.Substring(start, end - start), '\n') >= 40;
+            bool asRtf = wstring.countCharInString(text.Substring(start, end - start), '\n') >= 5;
             if (asRtf)
             {
                 start = 0;
@@ -418,8 +429,18 @@ namespace OpalCalc
 
             int selStart = SelectionStart;
             int selLength = SelectionLength;
-            ZRichTextBox.suspendDrawing(this);
+            // Mono breaks a wrapped line at every colour change unless its layout is held back
+            // until all are made; but when a word is wider than the box, that can fail or never
+            // end, and the lines are then coloured unwrapped and wrapped afresh.
+            bool rewrap = onMono && WordWrap && longestWord(start, end) * charPixelWidth() >= ClientSize.Width - 8;
+            bool holdLayout = onMono && WordWrap && !rewrap;
             internalChange++;
+            if (rewrap)
+            {
+                WordWrap = false;
+            }
+            ZRichTextBox.suspendDrawing(this);
+            monoLayout(holdLayout, true);
             try
             {
                 if (asRtf)
@@ -430,13 +451,17 @@ namespace OpalCalc
                 }
                 else
                 {
+                    // Runs stop at line ends: Mono's box can fail on a colour given to one.
                     int run = 0;
                     for (int i = 1; i <= shade.Length; i++)
                     {
-                        if (i == shade.Length || shade[i] != shade[run])
+                        if (i == shade.Length || shade[i] != shade[run] || text[start + i] == '\n')
                         {
-                            Select(start + run, i - run);
-                            SelectionColor = shade[run];
+                            if (text[start + run] != '\n')
+                            {
+                                Select(start + run, i - run);
+                                SelectionColor = shade[run];
+                            }
                             run = i;
                         }
                     }
@@ -445,9 +470,40 @@ namespace OpalCalc
             }
             finally
             {
-                internalChange--;
+                monoLayout(holdLayout, false);
                 ZRichTextBox.resumeDrawing(this);
+                if (rewrap)
+                {
+                    WordWrap = true;
+                    Select(selStart, selLength);
+                }
+                internalChange--;
                 shade = null;
+            }
+        }
+
+        int longestWord(int start, int end)
+        {
+            int longest = 0;
+            int run = 0;
+            for (int i = start; i < end; i++)
+            {
+                run = char.IsWhiteSpace(text[i]) ? 0 : run + 1;
+                longest = Math.Max(longest, run);
+            }
+            return longest;
+        }
+
+        static FieldInfo monoDocument = typeof(TextBoxBase).GetField("document", BindingFlags.NonPublic | BindingFlags.Instance);
+
+        /// <summary>Holds back (or lets go) Mono's layout of the box's lines, when on.</summary>
+        void monoLayout(bool on, bool hold)
+        {
+            object doc = on && monoDocument != null ? monoDocument.GetValue(this) : null;
+            MethodInfo m = doc != null ? doc.GetType().GetMethod(hold ? "SuspendRecalc" : "ResumeRecalc", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance) : null;
+            if (m != null)
+            {
+                m.Invoke(doc, hold ? null : new object[] { true });
             }
         }
 
@@ -472,7 +528,7 @@ namespace OpalCalc
             Color last = Color.Empty;
             for (int i = 0; i < text.Length; i++)
             {
-                if (shade[i] != last || i == 0)
+                if ((shade[i] != last || i == 0) && text[i] != '\n')
                 {
                     last = shade[i];
                     int n = table.IndexOf(last);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
@@ -18,25 +17,6 @@ namespace OpalCalc
         [DllImport("user32.dll")]
         static extern IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
 
-        // Mono draws the box itself, so the stand-in's answer changes nothing there; its own text
-        // document has the same switch, which also keeps it from breaking a wrapped line at every
-        // colour change. Windows' box has no such field.
-        static FieldInfo monoDocument = typeof(TextBoxBase).GetField("document", BindingFlags.NonPublic | BindingFlags.Instance);
-
-        static void monoRecalc(RichTextBox rtb, bool suspend)
-        {
-            object doc = monoDocument != null ? monoDocument.GetValue(rtb) : null;
-            if (doc == null)
-            {
-                return;
-            }
-            MethodInfo m = doc.GetType().GetMethod(suspend ? "SuspendRecalc" : "ResumeRecalc", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
-            if (m != null)
-            {
-                m.Invoke(doc, suspend ? null : new object[] { true });
-            }
-        }
-
         // Suspends nest (print suspends rtbi and then calls _update, which suspends it again), so
         // only the outermost pair sends the messages; the event mask is kept for its resume.
         static Dictionary<RichTextBox, int> depth = new Dictionary<RichTextBox, int>();
@@ -47,12 +27,7 @@ namespace OpalCalc
             int d;
             depth.TryGetValue(rtb, out d);
             depth[rtb] = d + 1;
-            if (d > 0)
-            {
-                return;
-            }
-            monoRecalc(rtb, true);
-            if (!rtb.IsHandleCreated)
+            if (d > 0 || !rtb.IsHandleCreated)
             {
                 return;
             }
@@ -75,7 +50,6 @@ namespace OpalCalc
                 return;
             }
             depth.Remove(rtb);
-            monoRecalc(rtb, false);
             IntPtr mask;
             if (eventMask.TryGetValue(rtb, out mask))
             {
