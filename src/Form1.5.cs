@@ -65,10 +65,8 @@ namespace OpalCalc
             this.cutSumToClipboardToolStripMenuItem = new ToolStripMenuItem("Cut sum");
             this.cutSumToClipboardToolStripMenuItem.Click += this.cutSumToClipboardToolStripMenuItem_Click;
             ToolStripMenuItem zoomOutToolStripMenuItem = new ToolStripMenuItem("Zoom out");
-            zoomOutToolStripMenuItem.ShortcutKeys = Keys.Control | Keys.Subtract;
             zoomOutToolStripMenuItem.Click += this.zoomOutToolStripMenuItem_Click;
             ToolStripMenuItem zoomInToolStripMenuItem = new ToolStripMenuItem("Zoom in");
-            zoomInToolStripMenuItem.ShortcutKeys = Keys.Control | Keys.Add;
             zoomInToolStripMenuItem.Click += this.zoomInToolStripMenuItem_Click;
             ToolStripMenuItem duplicateLineToolStripMenuItem = new ToolStripMenuItem("Duplicate line");
             duplicateLineToolStripMenuItem.ShortcutKeys = Keys.Control | Keys.D;

@@ -45,10 +45,21 @@ namespace OpalCalc.Tests
         public void TypedSumsGetTheirAnswersLevelWithThem()
         {
             SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-            Form1 form = TestSetup.StartForm();
+            // The window's own worker and calculator, without its start (which needs the icons
+            // beside the runner).
+            TestSetup.NewUserFolder();
+            Form1 form = new Form1();
+            Program.frm = form;
             try
             {
+                form.calculator = new Calculator();
+                form.rtbi.SetRTBO(form.rtbo, form.calculator);
+                form.ClientSize = new System.Drawing.Size(500, 400);
+                var h = form.Handle;
                 OpalTextBox rtbi = form.rtbi;
+                h = rtbi.Handle;
+                h = form.rtbo.Handle;
+                form.eventLock = false;
                 rtbi.WordWrap = true;
                 string sheet = "1+1\n2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2\n3*3";
                 // A line at a time: Mono's own box misplaces a character typed where a line wraps.
@@ -70,7 +81,7 @@ namespace OpalCalc.Tests
             }
             finally
             {
-                form.quitRoutine();
+                form.Dispose();
                 Program.frm = null;
             }
         }
