@@ -61,7 +61,7 @@ namespace OpalCalc.Tests
                 h = form.rtbo.Handle;
                 form.eventLock = false;
                 rtbi.WordWrap = true;
-                string sheet = "1+1\n2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2\n3*3";
+                string sheet = "1+1\n2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2+2\n€3*3";
                 // A line at a time: Mono's own box misplaces a character typed where a line wraps.
                 foreach (string line in Regex.Split(sheet, "(?<=\n)"))
                 {
@@ -70,13 +70,13 @@ namespace OpalCalc.Tests
                 Settle(form);
                 Assert.Equal(sheet, rtbi.text);
 
-                Assert.Equal(new[] { "2", "80", "9" }, form.calculator.answerWhole);
+                Assert.Equal(new[] { "2", "80", "€9.00" }, form.calculator.answerWhole);
                 int wrappedLines = rtbi.GetLineFromCharIndex(rtbi.text.LastIndexOf('\n')) - rtbi.GetLineFromCharIndex(4);
                 Assert.True(wrappedLines > 1, "the long sum should wrap");
                 string[] output = form.rtbo.Text.Split('\n');
                 Assert.Equal("2", output[0]);
                 Assert.Equal("80", output[1]);
-                Assert.Equal("9", output[rtbi.GetLineFromCharIndex(rtbi.text.LastIndexOf('\n') + 1)]);
+                Assert.Equal("€9.00", output[rtbi.GetLineFromCharIndex(rtbi.text.LastIndexOf('\n') + 1)]);
                 Assert.False(rtbi.saved);
             }
             finally
