@@ -164,6 +164,7 @@ namespace OpalCalc
             defaultOutputTimeUnit = "auto";
             dateTimeOutputFormat = "F";
             mathCustomNotation = new CustomNotation();
+            colours.set(colourProfile, textSaturation, GUISaturation);
         }
 
         // ------------------------------------------------------------------ the sheet

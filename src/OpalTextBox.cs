@@ -384,6 +384,12 @@ namespace OpalCalc
         /// <summary>Recolours the whole sheet.</summary>
         public void _update()
         {
+            // The box's font follows defaultFontSize (the tutorial sets it); the font's setter recolours.
+            if (Math.Abs(Font.Size - defaultFontSize / 2) > 0.01)
+            {
+                Font = new Font(font, (float)(defaultFontSize / 2), fontStyle());
+                return;
+            }
             wtimer t = new wtimer();
             recolour(0, text.Length);
             timerInUpdate = t._elapsed();
