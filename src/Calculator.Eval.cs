@@ -1222,13 +1222,9 @@ namespace OpalCalc
 
         // ------------------------------------------------------------------ working it out
 
-        /// <summary>Orders the items with RPN, finds the answer's units and works out the number.</summary>
-        Result evaluateItems(List<Item> items, List<UnitPart> target)
+        /// <summary>The items, brackets balanced, put in RPN order.</summary>
+        RPN rpnOf(List<Item> items)
         {
-            if (items == null || items.Count == 0)
-            {
-                return null;
-            }
             balance(items);
             StringBuilder sb = new StringBuilder();
             foreach (Item it in items)
@@ -1237,6 +1233,17 @@ namespace OpalCalc
             }
             RPN rpn = newRPN();
             rpn.createRPN(sb.ToString());
+            return rpn;
+        }
+
+        /// <summary>Orders the items with RPN, finds the answer's units and works out the number.</summary>
+        Result evaluateItems(List<Item> items, List<UnitPart> target)
+        {
+            if (items == null || items.Count == 0)
+            {
+                return null;
+            }
+            RPN rpn = rpnOf(items);
             if (rpn.rpnSize == 0)
             {
                 return null;

@@ -151,14 +151,7 @@ namespace OpalCalc
                 {
                     return null;
                 }
-                balance(items);
-                StringBuilder sb = new StringBuilder();
-                foreach (Item it in items)
-                {
-                    sb.Append(it.text).Append(' ');
-                }
-                RPN rpn = newRPN();
-                rpn.createRPN(sb.ToString());
+                RPN rpn = rpnOf(items);
                 string js = rpn.rpnSize == 0 ? null : javascriptOf(rpn);
                 if (js == null)
                 {

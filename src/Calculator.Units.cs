@@ -232,18 +232,8 @@ namespace OpalCalc
         /// </summary>
         public void loadUserUnits()
         {
-            string path = userPath + "userUnits.txt";
-            if (!File.Exists(path))
+            foreach (string line in userFileLines("userUnits.txt"))
             {
-                return;
-            }
-            foreach (string raw in File.ReadAllLines(path))
-            {
-                string line = raw.Trim();
-                if (line == "" || line.StartsWith("|"))
-                {
-                    continue;
-                }
                 string[] parts = line.Split(new char[] { '_' }, 4);
                 double value;
                 measure m;
@@ -288,24 +278,32 @@ namespace OpalCalc
             dailyTimer = true;
         }
 
+        /// <summary>The trimmed lines of a file in the user folder, without blank lines and the '|' comments; none when it is missing.</summary>
+        IEnumerable<string> userFileLines(string file)
+        {
+            string path = userPath + file;
+            if (!File.Exists(path))
+            {
+                yield break;
+            }
+            foreach (string raw in File.ReadAllLines(path))
+            {
+                string line = raw.Trim();
+                if (line != "" && !line.StartsWith("|"))
+                {
+                    yield return line;
+                }
+            }
+        }
+
         /// <summary>
         /// userCurrencies.txt: lines such as "GHS2.2", a code and then its value equal to one euro;
         /// lines starting with '|' are comments.
         /// </summary>
         void loadUserCurrencies()
         {
-            string path = userPath + "userCurrencies.txt";
-            if (!File.Exists(path))
+            foreach (string line in userFileLines("userCurrencies.txt"))
             {
-                return;
-            }
-            foreach (string raw in File.ReadAllLines(path))
-            {
-                string line = raw.Trim();
-                if (line == "" || line.StartsWith("|"))
-                {
-                    continue;
-                }
                 int i = 0;
                 while (i < line.Length && char.IsLetter(line[i]))
                 {

@@ -484,17 +484,9 @@ namespace OpalCalc
         vdata lookupName(string name)
         {
             string lower = name.ToLowerInvariant();
-            if (useSpecialVars)
+            if (useSpecialVars && (lower == "ans" || lower == "total" || lower == "subtotal"))
             {
-                switch (lower)
-                {
-                case "ans":
-                    return lastAnswer;
-                case "total":
-                    return totalOf(totalStart);
-                case "subtotal":
-                    return totalOf(subtotalStart);
-                }
+                return specialValue(lower);
             }
             return findVar(name);
         }
