@@ -918,9 +918,16 @@ namespace OpalCalc
             int opalcalcInstances = 0;
             foreach (Process theprocess in processlist)
             {
-                if (theprocess.ProcessName == "OpalCalc")
+                try
                 {
-                    opalcalcInstances++;
+                    if (theprocess.ProcessName == "OpalCalc")
+                    {
+                        opalcalcInstances++;
+                    }
+                }
+                catch (InvalidOperationException)
+                {
+                    // The process ended after the list was taken.
                 }
             }
 

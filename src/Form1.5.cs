@@ -159,7 +159,7 @@ namespace OpalCalc
             this.pageSetupToolStripMenuItem.Click += this.pageSetupToolStripMenuItem_Click;
             this.printPreviewToolStripMenuItem = new ToolStripMenuItem("Print preview...");
             this.printPreviewToolStripMenuItem.Click += this.printPreviewToolStripMenuItem_Click;
-            this.printShowAllQA = new ToolStripMenuItem("Show all Q&A");
+            this.printShowAllQA = new ToolStripMenuItem("Show all Q&&A");
             this.printShowAllQA.Click += this.printShowAllQA_Click;
             this.menuPrint.DropDownItems.AddRange(new ToolStripItem[] { this.printToolStripMenuItem, this.pageSetupToolStripMenuItem, this.printPreviewToolStripMenuItem, this.printShowAllQA });
 
@@ -349,6 +349,8 @@ namespace OpalCalc
             this.btnMinify.MouseDown += this.btnMinify_MouseDown;
             this.searchbox = new ToolStripTextBox();
             this.searchbox.Text = "Find...";
+            // Mono sizes the box to its text, and the box is emptied when it is shown.
+            this.searchbox.TextBox.MinimumSize = new Size(100, 0);
             this.searchbox.KeyDown += this.searchbox_KeyDown;
             this.searchbox.KeyPress += this.searchbox_KeyPress;
             this.toolStrip1.Items.AddRange(new ToolStripItem[] { this.menu, this.btnNew, this.btnOpen, this.btnSave, this.dropCommands, this.btnOption, this.btnOnTop, this.btnMinify, this.searchbox });
@@ -396,6 +398,9 @@ namespace OpalCalc
 
             // Help tool strip: the help menu and the label that shows help
             this.liveHelp = new ToolStripLabel("");
+            // Mono does not grow a strip in a panel when an item's text or visibility changes.
+            this.liveHelp.TextChanged += (s, e) => this.toolStrip3.Size = this.toolStrip3.GetPreferredSize(Size.Empty);
+            this.searchbox.VisibleChanged += (s, e) => this.toolStrip1.Size = this.toolStrip1.GetPreferredSize(Size.Empty);
             this.toolStrip3.Items.AddRange(new ToolStripItem[] { this.btnHelp, this.liveHelp });
             this.toolStrip1.Dock = DockStyle.None;
             this.toolStrip2.Dock = DockStyle.None;
@@ -451,6 +456,9 @@ namespace OpalCalc
             this.opTrayIcon.ContextMenuStrip = this.contextMenuStrip1;
             this.opTrayIcon.Text = "Calculator";
             this.opTrayIcon.MouseClick += this.opTrayIcon_MouseClick;
+            // Mono's NotifyIcon leaves its tray window behind when it is disposed while shown, and the
+            // process then takes some forty seconds to end.
+            this.FormClosed += (s, e) => this.opTrayIcon.Visible = false;
 
             // The window
             this.ClientSize = new Size(455, 200);

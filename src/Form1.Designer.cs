@@ -425,6 +425,7 @@ namespace OpalCalc {
         private void loadIcons() {
             string startup = System.Windows.Forms.Application.StartupPath + "/img/";
             Icon = System.Drawing.Icon.FromHandle(new System.Drawing.Bitmap(startup + "opalicon32.png").GetHicon());
+            opTrayIcon.Icon = Icon;
             menu.Image = new System.Drawing.Bitmap(startup + "01_menu.png");
             btnNew.Image = new System.Drawing.Bitmap(startup + "10_clear.png");
             btnOpen.Image = new System.Drawing.Bitmap(startup + "02_open.png");

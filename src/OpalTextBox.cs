@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Reflection;
+using System.Runtime.Serialization;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
@@ -290,6 +291,49 @@ namespace OpalCalc
             base.OnKeyDown(e);
         }
 
+        protected override void OnKeyPress(KeyPressEventArgs e)
+        {
+            base.OnKeyPress(e);
+            string s = e.Handled || calculator == null ? null : typedText(e.KeyChar);
+            if (s != null)
+            {
+                e.Handled = true;
+                replaceSelection(s, s.Length);
+            }
+        }
+
+        /// <summary>
+        /// What a typed character is written as under the Syntax options, or null when it is
+        /// written as typed. A line holding '@' keeps its * and /, as its dates read '/'.
+        /// </summary>
+        string typedText(char c)
+        {
+            int start = Math.Min(SelectionStart, text.Length);
+            int from = start == 0 ? 0 : text.LastIndexOf('\n', start - 1) + 1;
+            int to = text.IndexOf('\n', start);
+            string before = text.Substring(from, start - from);
+            bool dates = text.Substring(from, (to < 0 ? text.Length : to) - from).Contains("@");
+            if (calculator.useCurlyBrackets && (c == '[' || c == ']'))
+            {
+                return c == '[' ? "{" : "}";
+            }
+            char typed = c;
+            if (!dates && !calculator.usePCsymbols && (c == '*' || c == '/'))
+            {
+                c = c == '*' ? '×' : '÷';
+            }
+            // A + or - at the start of a line, after '(', after another operator or in an
+            // exponent such as 1e-5 is a sign, and gets no spaces.
+            string last = before.TrimEnd();
+            bool sign = last.Length == 0 || "(+-*/×÷^=".IndexOf(last[last.Length - 1]) >= 0 || Regex.IsMatch(last, @"\d[eE]$");
+            bool md = "×÷".IndexOf(c) >= 0 || (!dates && (c == '*' || c == '/'));
+            if ((md && calculator.addSpacesBetweenMDOps) || ((c == '+' || c == '-') && !sign && calculator.addSpacesBetweenOps))
+            {
+                return (before.EndsWith(" ") ? "" : " ") + c + " ";
+            }
+            return c == typed ? null : c.ToString();
+        }
+
         /// <summary>A new font takes the colours off the text, so they are put back.</summary>
         public override Font Font
         {
@@ -384,8 +428,8 @@ namespace OpalCalc
         /// <summary>Recolours the whole sheet.</summary>
         public void _update()
         {
-            // The box's font follows defaultFontSize (the tutorial sets it); the font's setter recolours.
-            if (Math.Abs(Font.Size - defaultFontSize / 2) > 0.01)
+            // The box's font follows defaultFontSize (the tutorial sets it) and the bold and italic prefs; the font's setter recolours.
+            if (Math.Abs(Font.Size - defaultFontSize / 2) > 0.01 || Font.Style != fontStyle())
             {
                 Font = new Font(font, (float)(defaultFontSize / 2), fontStyle());
                 return;
@@ -917,7 +961,7 @@ namespace OpalCalc
         public void buttonZoom(double factor)
         {
             zooming = true;
-            defaultFontSize = Math.Max(8, Math.Min(400, defaultFontSize * factor));
+            defaultFontSize = Math.Max(8, Math.Min(400, defaultFontSize / factor));
             Font = new Font(font, (float)(defaultFontSize / 2), fontStyle());
             if (rtbo != null)
             {
@@ -964,11 +1008,20 @@ namespace OpalCalc
         /// <summary>Pastes the clipboard as plain text over the selection.</summary>
         public void safePaste()
         {
-            if (!Clipboard.ContainsText())
+            string s;
+            try
             {
+                if (!Clipboard.ContainsText())
+                {
+                    return;
+                }
+                s = wstring.toNewlineCarriageReturns(Clipboard.GetText());
+            }
+            catch (SerializationException)
+            {
+                // Mono cannot always read text that another program put on the clipboard.
                 return;
             }
-            string s = wstring.toNewlineCarriageReturns(Clipboard.GetText());
             replaceSelection(s, s.Length);
         }
 

@@ -391,6 +391,8 @@ namespace OpalCalc
 
             if (result == DialogResult.OK)
             {
+                // A preview leaves its own controller on the shared document.
+                this.printDocument1.PrintController = new StandardPrintController();
                 this.printDocument1.Print();
             }
         }

@@ -1,4 +1,6 @@
+using System;
 using System.Diagnostics;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
@@ -9,12 +11,12 @@ namespace OpalCalc.Tests
     public class EditorTests
     {
         /// <summary>A box on its own, joined to a calculator, with no window around it.</summary>
-        static OpalTextBox Box(string text, int caret)
+        static OpalTextBox Box(string text, int caret, Calculator calculator = null)
         {
             Program.frm = null;
             OpalTextBox box = new OpalTextBox();
             var h = box.Handle;
-            box.SetRTBO(new OutputRichTextBox(), new Calculator());
+            box.SetRTBO(new OutputRichTextBox(), calculator ?? new Calculator());
             box.text = text;
             box.surgery(caret, true);
             return box;
@@ -84,6 +86,51 @@ namespace OpalCalc.Tests
                 form.Dispose();
                 Program.frm = null;
             }
+        }
+
+        /// <summary>The sheet after each line is typed as keys (WM_CHAR) into a new box, one line per key run.</summary>
+        static string Keys(Calculator calculator, params string[] lines)
+        {
+            OpalTextBox box = Box("", 0, calculator);
+            MethodInfo wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance);
+            foreach (string line in lines)
+            {
+                if (box.text.Length > 0)
+                {
+                    Type(box, "\n");
+                }
+                foreach (char c in line)
+                {
+                    wndProc.Invoke(box, new object[] { Message.Create(box.Handle, 0x0102, (IntPtr)c, IntPtr.Zero) });
+                }
+            }
+            return box.text;
+        }
+
+        [Fact]
+        public void TypedKeysFollowTheSyntaxSettings()
+        {
+            Calculator c = new Calculator();
+            Assert.Equal("4×5÷2\n@25/12/2014\n[1+2]\n1+2-3", Keys(c, "4*5/2", "@25/12/2014", "[1+2]", "1+2-3"));
+            c.usePCsymbols = true;
+            c.useCurlyBrackets = true;
+            c.addSpacesBetweenOps = true;
+            Assert.Equal("4*5/2\n{1 + 2}\n-5 + 1e-5 - (-2)\n@25/12/2014 + 1", Keys(c, "4*5/2", "[1+2]", "-5+1e-5-(-2)", "@25/12/2014+1"));
+            c.usePCsymbols = false;
+            c.addSpacesBetweenMDOps = true;
+            Assert.Equal("4 × 5 ÷ -2\n@25/12/2014", Keys(c, "4*5/-2", "@25/12/2014"));
+        }
+
+        [Fact]
+        public void ZoomOutMakesTheTextSmallerThanZoomIn()
+        {
+            // The factors the Edit menu's Zoom out and Zoom in pass.
+            OpalTextBox box = Box("1+1", 0);
+            box.buttonZoom(1.4);
+            float zoomedOut = box.Font.Size;
+            box.buttonZoom(1.0 / 1.4);
+            box.buttonZoom(1.0 / 1.4);
+            Assert.True(zoomedOut < 14 && box.Font.Size > 14, zoomedOut + " " + box.Font.Size);
         }
 
         [Fact]
