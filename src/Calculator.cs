@@ -675,6 +675,6 @@ namespace OpalCalc
         }
 
         /// <summary>The thousands separator of answers.</summary>
-        string groupSymbol = ",";
+        public string groupSymbol = ",";
     }
 }

@@ -350,7 +350,7 @@ namespace OpalCalc
             string T = charClass(timeSeps);
             string S = charClass(dateSeps);
             string P = charClass(new[] { calc.pointSymbol });
-            string G = Regex.Escape(culture.NumberFormat.NumberGroupSeparator);
+            string G = Regex.Escape(calc.groupSymbol);
             string ampm = @"(?:\s*(am|pm)\b)?";
             string time = @"(\d{1,2})" + T + @"(\d{1,2})(?:" + T + @"(\d{1,2}))?(?!\d)" + ampm;
 
@@ -414,7 +414,7 @@ namespace OpalCalc
                     else
                     {
                         m = numberRe.Match(text, i);
-                        string n = m.Value.Replace(culture.NumberFormat.NumberGroupSeparator, "").Replace(point, ".");
+                        string n = m.Value.Replace(calc.groupSymbol, "").Replace(point, ".");
                         v = numberVal(double.Parse(n, CultureInfo.InvariantCulture));
                         i += m.Length;
                     }

@@ -115,6 +115,17 @@ namespace OpalCalc.Tests
         }
 
         [Fact]
+        public void ForcePeriodReadsDateLinesUnderADottedGroupCulture()
+        {
+            Calculator c = newCalculator();
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            c.setSymbolsBasedOnCulture(true);
+            c.createAnswers("@15.11.1990 + 1.5days\n3600.5 seconds as time\n@2:00:00 * 1.5\n@32000 + 0.5");
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-GB");
+            Assert.Equal(new[] { "Fr 16 Nov 1990 12:00:00", "01:00:00", "03:00:00", "32,000.5" }, c.answerWhole);
+        }
+
+        [Fact]
         public void TheLastNonBlankAnswerSkipsLinesWithoutOne()
         {
             Calculator c = newCalculator();
