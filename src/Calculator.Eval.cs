@@ -185,15 +185,19 @@ namespace OpalCalc
                 if (target != null)
                 {
                     string t = target.ToLowerInvariant();
-                    if (t == "hex" || t == "x`" || t == "g`")
+                    if (t.Length == 2 && t[1] == '`')
+                    {
+                        numberBase = NumberBase.charToNum(t[0]);
+                    }
+                    else if (t == "hex")
                     {
                         numberBase = 16;
                     }
-                    else if (t == "bin" || t == "2`")
+                    else if (t == "bin")
                     {
                         numberBase = 2;
                     }
-                    else if (t == "oct" || t == "8`")
+                    else if (t == "oct")
                     {
                         numberBase = 8;
                     }

@@ -149,6 +149,14 @@ namespace OpalCalc.Tests
         }
 
         [Fact]
+        public void AsAnyBaseConvertsToThatBase()
+        {
+            Calculator c = newCalculator();
+            c.createAnswers("50 as 7`\n255 as z`\n10 as x`");
+            Assert.Equal(new[] { "7`101", "z`7a", "g`a" }, c.answerWhole);
+        }
+
+        [Fact]
         public void SuperscriptDigitsArePowers()
         {
             Calculator c = newCalculator();
