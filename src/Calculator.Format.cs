@@ -177,7 +177,7 @@ namespace OpalCalc
             return d.ToString("F0", nf);
         }
 
-        static string engineering(double d, NumberFormatInfo nf)
+        static string engineering(double d, NumberFormatInfo nf, string decimals = null)
         {
             if (d == 0)
             {
@@ -186,8 +186,7 @@ namespace OpalCalc
             int e = (int)Math.Floor(Math.Log10(Math.Abs(d)));
             int e3 = (int)Math.Floor(e / 3.0) * 3;
             double m = d / Math.Pow(10, e3);
-            int decimals = decimalsFor(Math.Abs(m), 8);
-            return m.ToString("0." + new string('#', Math.Max(decimals, 1)), nf) + "E" + e3.ToString(CultureInfo.InvariantCulture);
+            return m.ToString("0" + (decimals ?? "." + new string('#', Math.Max(decimalsFor(Math.Abs(m), 8), 1))), nf) + "E" + e3.ToString(CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -216,11 +215,11 @@ namespace OpalCalc
             string decimals = place > 0 ? "." + new string(c.removeExcessZeros ? '#' : '0', place) : "";
             bool grouping = !string.IsNullOrEmpty(c.tcomma);
             nf.NumberGroupSeparator = grouping ? c.tcomma : nf.NumberGroupSeparator;
-            double a = Math.Abs(r);
+            double a = Math.Abs(d);
             bool exponent = c.notation == "Scientific" || (c.notation == "Auto" && a != 0 && (a >= Math.Pow(10, c.sciMajThreshold) || a < Math.Pow(10, -c.sciDecThreshold)));
             if (c.notation == "Engineering")
             {
-                return engineering(r, nf);
+                return engineering(d, nf, decimals);
             }
             if (exponent)
             {

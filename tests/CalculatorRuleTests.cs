@@ -157,6 +157,20 @@ namespace OpalCalc.Tests
         }
 
         [Fact]
+        public void TheCustomNotationTestsTheThresholdBeforeRoundingAndGivesEngineeringItsPlaces()
+        {
+            Calculator c = newCalculator();
+            c.mathNotationSet = "Custom";
+            c.mathCustomNotation.roundPlace = 2;
+            c.mathCustomNotation.sciDecThreshold = 3;
+            c.createAnswers("-0.000123");
+            c.mathCustomNotation.notation = "Engineering";
+            Assert.Equal("-1.23E-004", c.answerWhole[0]);
+            c.createAnswers("2^30");
+            Assert.Equal("1.07E9", c.answerWhole[0]);
+        }
+
+        [Fact]
         public void SuperscriptDigitsArePowers()
         {
             Calculator c = newCalculator();
