@@ -434,7 +434,8 @@ namespace OpalCalc
 
         /// <summary>
         /// Whether the line is for the date module: it holds '@', or it reads a name (a variable,
-        /// ans or total) whose value is a date, a span or a time unit, or it asks "as time".
+        /// ans or total) whose value is a date or a span, or it asks "as time". A name holding a
+        /// number of a time unit is that quantity, as typed (see DateCalc.isTimeLine).
         /// </summary>
         bool isDateLine(string rhs, string line)
         {
@@ -448,7 +449,8 @@ namespace OpalCalc
             }
             foreach (Match m in Regex.Matches(rhs, @"[^\W\d][\w\\₀-₉²³]*"))
             {
-                if (DateCalc.holdsTime(lookupName(m.Value)))
+                vdata v = lookupName(m.Value);
+                if (DateCalc.holdsTime(v) && v.type != DateCalc.TIMEUNIT)
                 {
                     return true;
                 }

@@ -123,9 +123,9 @@ namespace OpalCalc
 
         /// <summary>
         /// True when a line without '@' is still one for evaluate: it reads the clock, names a
-        /// value of this class (a date, a span or a number of a time unit kept by evaluate), asks
-        /// "as time", or, when spans are not shown as typed (defaultOutputTimeUnit other than
-        /// "auto"), holds time units and no other unit.
+        /// date or a span kept by evaluate, asks "as time", or, when spans are not shown as typed
+        /// (defaultOutputTimeUnit other than "auto"), holds time units (a name holding a number of
+        /// a time unit counts as one, as a typed "8 hours" does) and no other unit.
         /// </summary>
         public static bool isTimeLine(string expression, Calculator calculator, Func<string, vdata> lookup = null)
         {
@@ -136,11 +136,13 @@ namespace OpalCalc
             {
                 string w = m.Value;
                 UnitInfo u;
-                if (calculator.datetimeWords.Contains(w.ToLowerInvariant()) || holdsTime(d.lookup(w))
+                vdata known = d.lookup(w);
+                if (calculator.datetimeWords.Contains(w.ToLowerInvariant()) || (holdsTime(known) && known.type != TIMEUNIT)
                     || (w == "time" && (last == "as" || last == "in")))
                 {
                     return true;
                 }
+                timeUnits |= known != null && known.type == TIMEUNIT;
                 if (calculator.units.TryGetValue(w.ToLowerInvariant(), out u) && !(w == "in" && timeUnits))
                 {
                     timeUnits |= u.Measure == measure.TIME;
@@ -201,7 +203,7 @@ namespace OpalCalc
             case SPAN:
                 return new vdata(SPAN, v.seconds.ToString("R", inv));
             case TIMEUNIT:
-                return new vdata(TIMEUNIT, v.number.ToString("R", inv) + " " + v.unit);
+                return new vdata(TIMEUNIT, v.number.ToString("R", inv) + " " + v.unit.ToLowerInvariant());
             }
             return new vdata(NUMBER, v.number.ToString("R", inv));
         }

@@ -99,7 +99,7 @@ namespace OpalCalc
             "done = total for datetimes as hours\n" +
             "target = 7.5 hours\n" +
             "overtime: done - target\n" +
-            "pay: 8 hours × £12.50÷hour\n";
+            "pay: done × £12.50÷hour\n";
 
         public static string datesandtimes =
             "' Dates and times start with @\n" +

@@ -115,6 +115,14 @@ namespace OpalCalc.Tests
         }
 
         [Fact]
+        public void ATimeUnitKeptInAVariableIsTheQuantityItShows()
+        {
+            Calculator c = newCalculator();
+            c.createAnswers(jtext.workday + "done * 12.50 / hour");
+            Assert.Equal(new[] { "8 hours", "£100.00", "100" }, new[] { c.answerWhole[5], c.answerWhole[8], c.answerWhole[9] });
+        }
+
+        [Fact]
         public void ForcePeriodReadsDateLinesUnderADottedGroupCulture()
         {
             Calculator c = newCalculator();
