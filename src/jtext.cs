@@ -109,7 +109,7 @@ namespace OpalCalc
             "@ 10:00 + 2hours\n" +
             "@4pm to 5pm as minutes\n" +
             "@start = 16 Mar 2012 10:00:00\n" +
-            "@ start to 16/3/2012 10:30am\n" +
+            "@ start to 16 Mar 2012 10:30am\n" +
             "400minutes as time\n" +
             "1day + 2hours + 3minutes + 4seconds as time\n";
 
