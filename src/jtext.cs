@@ -99,7 +99,7 @@ namespace OpalCalc
             "done = total for datetimes as hours\n" +
             "target = 7.5 hours\n" +
             "overtime: done - target\n" +
-            "pay: 8 hours × £12.50÷hour\n";
+            "pay: done × £12.50÷hour\n";
 
         public static string datesandtimes =
             "' Dates and times start with @\n" +
@@ -109,7 +109,7 @@ namespace OpalCalc
             "@ 10:00 + 2hours\n" +
             "@4pm to 5pm as minutes\n" +
             "@start = 16 Mar 2012 10:00:00\n" +
-            "@ start to 16/3/2012 10:30am\n" +
+            "@ start to 16 Mar 2012 10:30am\n" +
             "400minutes as time\n" +
             "1day + 2hours + 3minutes + 4seconds as time\n";
 

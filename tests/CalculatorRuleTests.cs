@@ -115,6 +115,25 @@ namespace OpalCalc.Tests
         }
 
         [Fact]
+        public void ATimeUnitKeptInAVariableIsTheQuantityItShows()
+        {
+            Calculator c = newCalculator();
+            c.createAnswers(jtext.workday + "done * 12.50 / hour");
+            Assert.Equal(new[] { "8 hours", "£100.00", "100" }, new[] { c.answerWhole[5], c.answerWhole[8], c.answerWhole[9] });
+        }
+
+        [Fact]
+        public void ForcePeriodReadsDateLinesUnderADottedGroupCulture()
+        {
+            Calculator c = newCalculator();
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            c.setSymbolsBasedOnCulture(true);
+            c.createAnswers("@15.11.1990 + 1.5days\n3600.5 seconds as time\n@2:00:00 * 1.5\n@32000 + 0.5");
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-GB");
+            Assert.Equal(new[] { "Fr 16 Nov 1990 12:00:00", "01:00:00", "03:00:00", "32,000.5" }, c.answerWhole);
+        }
+
+        [Fact]
         public void TheLastNonBlankAnswerSkipsLinesWithoutOne()
         {
             Calculator c = newCalculator();
@@ -135,6 +154,28 @@ namespace OpalCalc.Tests
             c.mathCustomNotation.padleft = 4;
             c.createAnswers("5/3\n12345.678");
             Assert.Equal(new[] { "0001.66", "12345.67" }, c.answerWhole);
+        }
+
+        [Fact]
+        public void AsAnyBaseConvertsToThatBase()
+        {
+            Calculator c = newCalculator();
+            c.createAnswers("50 as 7`\n255 as z`\n10 as x`");
+            Assert.Equal(new[] { "7`101", "z`7a", "g`a" }, c.answerWhole);
+        }
+
+        [Fact]
+        public void TheCustomNotationTestsTheThresholdBeforeRoundingAndGivesEngineeringItsPlaces()
+        {
+            Calculator c = newCalculator();
+            c.mathNotationSet = "Custom";
+            c.mathCustomNotation.roundPlace = 2;
+            c.mathCustomNotation.sciDecThreshold = 3;
+            c.createAnswers("-0.000123");
+            c.mathCustomNotation.notation = "Engineering";
+            Assert.Equal("-1.23E-004", c.answerWhole[0]);
+            c.createAnswers("2^30");
+            Assert.Equal("1.07E9", c.answerWhole[0]);
         }
 
         [Fact]
