@@ -298,13 +298,16 @@ namespace OpalCalc
             if (s != null)
             {
                 e.Handled = true;
-                replaceSelection(s, s.Length);
+                if (s.Length > 0)
+                {
+                    replaceSelection(s, s.Length);
+                }
             }
         }
 
         /// <summary>
-        /// What a typed character is written as under the Syntax options, or null when it is
-        /// written as typed. A line holding '@' keeps its * and /, as its dates read '/'.
+        /// What a typed character is written as under the Syntax options ("" for none), or null
+        /// when it is written as typed. A line holding '@' keeps its * and /, as its dates read '/'.
         /// </summary>
         string typedText(char c)
         {
@@ -316,6 +319,11 @@ namespace OpalCalc
             if (calculator.useCurlyBrackets && (c == '[' || c == ']'))
             {
                 return c == '[' ? "{" : "}";
+            }
+            // The space after an operator is already there.
+            if (c == ' ' && (calculator.addSpacesBetweenOps || calculator.addSpacesBetweenMDOps) && Regex.IsMatch(before, @"[-+×÷*/] $"))
+            {
+                return "";
             }
             char typed = c;
             if (!dates && !calculator.usePCsymbols && (c == '*' || c == '/'))

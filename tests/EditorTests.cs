@@ -118,7 +118,7 @@ namespace OpalCalc.Tests
             Assert.Equal("4*5/2\n{1 + 2}\n-5 + 1e-5 - (-2)\n@25/12/2014 + 1", Keys(c, "4*5/2", "[1+2]", "-5+1e-5-(-2)", "@25/12/2014+1"));
             c.usePCsymbols = false;
             c.addSpacesBetweenMDOps = true;
-            Assert.Equal("4 × 5 ÷ -2\n@25/12/2014", Keys(c, "4*5/-2", "@25/12/2014"));
+            Assert.Equal("4 × 5 ÷ -2\n6 × 7\n@25/12/2014", Keys(c, "4*5/-2", "6 * 7", "@25/12/2014"));
         }
 
         [Fact]
