@@ -311,11 +311,9 @@ namespace OpalCalc
         /// </summary>
         string typedText(char c)
         {
-            int start = Math.Min(SelectionStart, text.Length);
-            int from = start == 0 ? 0 : text.LastIndexOf('\n', start - 1) + 1;
-            int to = text.IndexOf('\n', start);
-            string before = text.Substring(from, start - from);
-            bool dates = text.Substring(from, (to < 0 ? text.Length : to) - from).Contains("@");
+            int n = getLineNumber();
+            string before = text.Substring(lineStart(n), Math.Min(caret, text.Length) - lineStart(n));
+            bool dates = lineAt(n).Contains("@");
             if (calculator.useCurlyBrackets && (c == '[' || c == ']'))
             {
                 return c == '[' ? "{" : "}";
