@@ -349,6 +349,7 @@ namespace OpalCalc
             this.btnMinify.MouseDown += this.btnMinify_MouseDown;
             this.searchbox = new ToolStripTextBox();
             this.searchbox.Text = "Find...";
+            this.searchbox.Visible = false;
             // Mono sizes the box to its text, and the box is emptied when it is shown.
             this.searchbox.TextBox.MinimumSize = new Size(100, 0);
             this.searchbox.KeyDown += this.searchbox_KeyDown;
@@ -405,8 +406,8 @@ namespace OpalCalc
             this.toolStrip1.Dock = DockStyle.None;
             this.toolStrip2.Dock = DockStyle.None;
             this.toolStrip3.Dock = DockStyle.None;
-            this.toolStripContainer1.TopToolStripPanel.Controls.Add(this.toolStrip3);
             this.toolStripContainer1.TopToolStripPanel.Controls.Add(this.toolStrip1);
+            this.toolStripContainer1.TopToolStripPanel.Controls.Add(this.toolStrip3);
             this.toolStripContainer1.BottomToolStripPanel.Controls.Add(this.toolStrip2);
             // The panels round the bars are painted in the colour profile too.
             this.toolStripContainer1.TopToolStripPanel.Renderer = new ToolStripOverride();
@@ -462,6 +463,9 @@ namespace OpalCalc
 
             // The window
             this.ClientSize = new Size(455, 200);
+            // Mono settles a tool strip panel's rows at its first layout; with the window's width by then, the
+            // main strip and the help strip share the top row.
+            this.toolStripContainer1.Size = this.ClientSize;
             this.Controls.Add(this.toolStripContainer1);
             this.Load += this.Form1_Load;
             this.FormClosing += this.Form1_FormClosing;
@@ -471,6 +475,7 @@ namespace OpalCalc
             this.SizeChanged += this.Form1_SizeChanged;
             this.splitContainer1.ResumeLayout(false);
             this.toolStripContainer1.ResumeLayout(false);
+            this.toolStripContainer1.PerformLayout();
             this.ResumeLayout(false);
         }
     }

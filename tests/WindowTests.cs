@@ -82,6 +82,27 @@ namespace OpalCalc.Tests
         }
 
         [Fact]
+        public void TheMainStripStaysLeftOfTheHelpStripWhateverTheHelpSays()
+        {
+            Form1 form = TestSetup.StartForm();
+            try
+            {
+                Point main = form.toolStrip1.Location;
+                form.Width += 200;
+                form.liveHelp.Text = "sqrt (n): The square root: sqrt(9) is 3, and a long help text besides";
+                Application.DoEvents();
+                Assert.Equal(main, form.toolStrip1.Location);
+                // The help strip stays on the main strip's row, to its right, where the panel shows it.
+                Assert.Equal(main.Y, form.toolStrip3.Top);
+                Assert.True(form.toolStrip3.Left >= form.toolStrip1.Right);
+            }
+            finally
+            {
+                form.quitRoutine();
+            }
+        }
+
+        [Fact]
         public void QuickReferenceNarrowsAsYouType()
         {
             Form1 form = TestSetup.StartForm();
