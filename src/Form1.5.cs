@@ -463,8 +463,8 @@ namespace OpalCalc
 
             // The window
             this.ClientSize = new Size(455, 200);
-            // Mono settles a tool strip panel's rows at its first layout; with the window's width by then, the
-            // main strip and the help strip share the top row.
+            // Mono settles a tool strip panel's rows at its first layout; with the window's width by then, and the
+            // search box already hidden, the main strip and the help strip share the top row.
             this.toolStripContainer1.Size = this.ClientSize;
             this.Controls.Add(this.toolStripContainer1);
             this.Load += this.Form1_Load;
