@@ -27,6 +27,7 @@ namespace OpalCalc
             if (calculator.oneInstance)
             {
                 MessageBox.Show("Untick 'Allow only one OpalCalc instance' in Options window");
+                return;
             }
             createNewInstance();
         }
@@ -475,7 +476,7 @@ namespace OpalCalc
                 string out2 = rtbo.Text.Substring(leftIndex + 1, rightIndex - (leftIndex + 1));
                 // The tooltip shows only when the pointer is on a character other than a newline
                 // and its line is not empty. Otherwise any tooltip already showing is hidden.
-                if ((charIndex != -1) && (charIndex < rtbo.Text.Length-1) && (rtbo.Text[charIndex] != '\n') && (out2!=null && out2!="") )
+                if ((charIndex != -1) && (charIndex < rtbo.Text.Length) && (rtbo.Text[charIndex] != '\n') && (out2!=null && out2!="") )
                 {
                     toolTipHelper.SetToolTip(rtbo, out2);      // out2 is the string to show in the tooltip        
                 }

@@ -368,8 +368,9 @@ namespace OpalCalc
                 return;
             }
 
+            // A function written "name (args)" is listed as its name alone, with no bracket.
             int leftbracket = function.IndexOf('(');
-            string functionName = function.Substring(0, leftbracket);
+            string functionName = leftbracket < 0 ? function : function.Substring(0, leftbracket);
             rtbi.text = rtbi.text.Insert(rtbi.caret, functionName);
             rtbi.surgery(rtbi.caret + functionName.Length, true);
             dropCommands.HideDropDown();
@@ -662,7 +663,7 @@ namespace OpalCalc
                 result = System.IO.File.ReadAllText(filepath);
                 result = wstring.toNewlineCarriageReturns(result);
             }
-            catch (System.IO.IOException)
+            catch (Exception e) when (e is System.IO.IOException || e is UnauthorizedAccessException)
             {
                 System.Windows.Forms.MessageBox.Show(Program.frm, "Error with loading file");
             }
@@ -671,7 +672,12 @@ namespace OpalCalc
 
         public void openDoc(string filepath, bool changeTitlebar = true)
         {
-            rtbi.text = open(filepath);
+            string text = open(filepath);
+            if (text == null)
+            {
+                return;
+            }
+            rtbi.text = text;
             rtbi.lineNumber = 999999; //force surgery to update all lines.
             rtbi.surgery(0, true);
             if (changeTitlebar)
@@ -1079,6 +1085,7 @@ namespace OpalCalc
             allQaList.Show();
 
             allQaList.txtAllQAb.Rtf = createAllQAAnswers(rtemp, calculator.answerWhole, rtbi.tabSize, printExtraSpace, printExportGapType);
+            rtemp.Dispose();
 
             // The text change handler sets qalock back to true, so it must be cleared only after
             // the Rtf is assigned above.
@@ -1140,6 +1147,8 @@ namespace OpalCalc
                 if (printExportGapType == "CSV" || printExportGapType == "TSV")
                 {
                     resultStr.Append("\"");
+                    lines[i] = lines[i].Replace("\"", "\"\"");
+                    answer = answer.Replace("\"", "\"\"");
                 }
                 string text = lines[i];
                 if (printExportGapType == "Spaces")

@@ -524,11 +524,12 @@ namespace OpalCalc
             rtbo.Font = new System.Drawing.Font(rtbi.font, 1);//need 1 to set width and height to 0 for .Width calculation later on if one line only
             rtbo.Text = rtbi.formatAnswersToRichTextBox();
             string y = rtbo.Rtf;
-            // Every \fs control word in the RTF is forced to the input's size, so all output runs
-            // match the input font. RTF counts \fs in half-points, so a defaultFontSize of 28 is
+            // Every \fs size word in the RTF (not a font family word such as \fswiss) is forced to
+            // the input's size, so all output runs match the input font. RTF counts \fs in
+            // half-points, so a defaultFontSize of 28 is
             // written as \fs28 and shows at 14pt. The value is rounded first because \fs takes
             // only an integer.
-            y = Regex.Replace(y, @"\\fs[0-9]*", @"\fs" + Math.Round(rtbi.defaultFontSize));
+            y = Regex.Replace(y, @"\\fs[0-9]+", @"\fs" + Math.Round(rtbi.defaultFontSize));
             rtbo.Rtf = y;
 
             rtbi.scrollOutput();

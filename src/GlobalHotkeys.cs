@@ -205,8 +205,8 @@ namespace OpalCalc
 
 		private string beautify(string s)
 		{
-			// Expects Keys.ToString() text with the key first, e.g. "N, Control, Alt", which ends
-			// up as "Ctrl+Alt+N".
+			// Takes Keys.ToString() text with the key first, e.g. "N, Control, Alt", which ends
+			// up as "Ctrl+Alt+N"; text already written modifier first keeps its order.
 			s = s.Replace("ControlKey, ", "");
 			s = s.Replace("Menu, ", "");
 			s = s.Replace("ShiftKey, ", "");
@@ -224,6 +224,8 @@ namespace OpalCalc
 
 			// move the key from the front to the end, after the modifiers
 			string[] parts = s.Split(new[] { ", ", "+" }, StringSplitOptions.None);
+			if (parts[0] == "Ctrl" || parts[0] == "Shift" || parts[0] == "Alt" || parts[0] == "Windows")
+				return string.Join("+", parts);
 			StringBuilder sb = new StringBuilder();
 			for (int i = 1; i < parts.Length; i++)
 			{

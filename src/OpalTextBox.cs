@@ -43,8 +43,8 @@ namespace OpalCalc
         // Set while this class changes the box itself, so the change handlers ignore it.
         int internalChange;
 
-        // UndoRedo keeps undoing into stale slots once its ring has wrapped and a push followed an
-        // undo, so the number of real steps back and forward is counted here.
+        // The number of steps back and forward is counted here, so an Undo or Redo with none left
+        // neither restores the text nor marks the sheet unsaved.
         const int undoSize = 200;
         UndoRedo undo = new UndoRedo(undoSize);
         int undoSteps;

@@ -727,7 +727,7 @@ namespace OpalCalc {
                     stackIndex--;
 
                     if (stackIndex > -1) {
-                        if (stack[stackIndex].Length > 1) {
+                        if (stack[stackIndex].Length > 1 && !ops.ContainsKey(stack[stackIndex])) {
                             popFromStackToOutput();
                         }
                     }
@@ -891,12 +891,12 @@ namespace OpalCalc {
                 }
                 return -1;
             case "||":
-                if (Convert.ToBoolean(a) || Convert.ToBoolean(b)) {
+                if (a > 0 || b > 0) {
                     return 1;
                 }
                 return -1;
             case "&&":
-                return (Convert.ToBoolean(a) && Convert.ToBoolean(b) ? 1 : -1);
+                return (a > 0 && b > 0 ? 1 : -1);
             case "!=":
                 if (a != b) {
                     return 1;
@@ -952,7 +952,7 @@ namespace OpalCalc {
             case "¬":
                 return -n;
             case "!":
-                return Convert.ToDouble(!Convert.ToBoolean(n));
+                return n > 0 ? -1 : 1;
             case "~":
                 return ~Convert.ToInt32(n);
             case "sqrt":
@@ -1179,12 +1179,20 @@ namespace OpalCalc {
                         }
 
                         Dictionary<string, udata> clone = new Dictionary<string, udata>(ansUnits[di - 2]);
+                        // The power multiplies each unit's degree; one that is not a plain number,
+                        // or leaves a degree that is not whole, leaves the units unknown.
+                        double power;
+                        bool known = double.TryParse(rpn[i - 1], NumberStyles.Float, CultureInfo.InvariantCulture, out power);
                         foreach (string k in clone.Keys) {
-                            ansUnits[di - 2][k].degree += Convert.ToInt32(rpn[i - 1]) - 1;
+                            double degree = ansUnits[di - 2][k].degree * power;
+                            if (!known || degree != Math.Floor(degree)) {
+                                return new Dictionary<string, udata>();
+                            }
+                            ansUnits[di - 2][k].degree = (int)degree;
                         }
                     }
 
-                    else if (rpn[i] == "¬") {
+                    else if (!ops[rpn[i]].binaryOp) {
                         di++;
                     }
                     else {

@@ -12,6 +12,8 @@ namespace OpalCalc
         public int max;
         public int size;
         public bool flagWrap;
+        // The oldest entry kept: it moves on only when a push overwrites it.
+        public int min;
 
         public UndoRedo(int size = 5)
         {
@@ -28,15 +30,16 @@ namespace OpalCalc
                 undoIndex = 0;
                 flagWrap = true;
             }
+            if (flagWrap && undoIndex == min) min = (min + 1) % size;
             max = undoIndex;
             undo[undoIndex] = new KeyValuePair<string,int>(s,i);
         }
 
         public KeyValuePair<string,int> Undo()
         {
-            // At the oldest entry Undo stays put and returns it; after wrapping, the oldest is the
-            // slot just past max.
-            if ((!flagWrap && undoIndex == 0) || (flagWrap && undoIndex == (max + 1) % size)) return undo[undoIndex];
+            // At the oldest entry Undo stays put and returns it; after wrapping, the oldest is min,
+            // since the forward entries a push after an undo drops are not history.
+            if ((!flagWrap && undoIndex == 0) || (flagWrap && undoIndex == min)) return undo[undoIndex];
             undoIndex--;
             if (undoIndex < 0) undoIndex = size - 1;
             return undo[undoIndex];

@@ -108,6 +108,8 @@ namespace OpalCalc{
 				left = 0;
 			if (right > s.Length)
 				right = s.Length;
+			if (right < left)
+				return "";
 			return s.Substring(left, right - left);
 		}
 

@@ -185,5 +185,27 @@ namespace OpalCalc.Tests
             c.createAnswers("3²\n(2+2)⁻¹");
             Assert.Equal(new[] { "9", "0.25" }, c.answerWhole);
         }
+
+        [Fact]
+        public void APowerOfUnitsMultipliesTheirDegree()
+        {
+            Calculator c = newCalculator();
+            c.createAnswers("(2m^2)^3\n(4m^2)^0.5");
+            Assert.Equal(new[] { "8 m^6", "2 m" }, c.answerWhole);
+        }
+
+        [Fact]
+        public void ReversePolishLogicKeepsFalseAndTheOrderOfOperators()
+        {
+            // False is -1: "or" of two false comparisons is false, and "not" of one is true.
+            Calculator c = newCalculator();
+            c.createAnswers("\\ 1,2,>,3,4,>,||\n\\ 1,2,>,3,4,<,&&\n\\ 1,2,>,!");
+            Assert.Equal(new[] { "-1", "-1", "1" }, c.answerWhole);
+
+            // A two-character operator before a bracket waits for what follows the bracket.
+            RPN rpn = new RPN();
+            rpn.createRPN("1 <= ( 2 ) + 3");
+            Assert.Equal("1,2,3,+,<=,", rpn.rpnString);
+        }
     }
 }

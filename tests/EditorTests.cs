@@ -180,6 +180,22 @@ namespace OpalCalc.Tests
                 oldest = box.text;
             }
             Assert.Equal("50", oldest);
+
+            // The history itself: the entry an undo dropped ("6") is not undone into.
+            UndoRedo history = new UndoRedo(5);
+            for (int i = 0; i < 7; i++)
+            {
+                history.push(i.ToString(), i);
+            }
+            history.Undo();
+            history.Undo();
+            history.push("x", 0);
+            string[] undone = new string[4];
+            for (int i = 0; i < 4; i++)
+            {
+                undone[i] = history.Undo().Key;
+            }
+            Assert.Equal(new[] { "4", "3", "2", "2" }, undone);
         }
 
         [Fact]

@@ -1,3 +1,5 @@
+using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
@@ -61,6 +63,31 @@ namespace OpalCalc.Tests
             finally
             {
                 form.quitRoutine();
+            }
+        }
+
+        [Fact]
+        public void AFileThatCannotBeOpenedLeavesTheSheetAsItWas()
+        {
+            Form1 form = TestSetup.StartForm();
+            // Answers the "Error with loading file" message.
+            Timer answer = new Timer { Interval = 100 };
+            answer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f != form).ToList().ForEach(f => f.Close());
+            try
+            {
+                form.rtbi.text = "1+1";
+                form.rtbi.surgery(0, true);
+                string title = form.Text;
+                answer.Start();
+                form.openDoc(Path.Combine(form.calculator.userPath, "missing.otxt"), true);
+                form.openDoc(form.calculator.userPath, true);
+                Assert.Equal("1+1", form.rtbi.text);
+                Assert.Equal(title, form.Text);
+            }
+            finally
+            {
+                form.quitRoutine();
+                answer.Dispose();
             }
         }
     }

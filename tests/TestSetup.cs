@@ -18,11 +18,15 @@ namespace OpalCalc.Tests
             return Calculator.userFolder();
         }
 
-        /// <summary>Starts the main window as Program does, past the first-run question (a prefs file exists).</summary>
-        public static Form1 StartForm()
+        /// <summary>Starts the main window as Program does, past the first-run question (a prefs file exists), with the user functions file given.</summary>
+        public static Form1 StartForm(string userFunctions = null)
         {
             string userPath = NewUserFolder();
             File.WriteAllText(userPath + "defaultPrefs.txt", "");
+            if (userFunctions != null)
+            {
+                File.WriteAllText(userPath + "userFunctions.txt", userFunctions);
+            }
             Program.frm = new Form1();
             Program.frm.Show();
             System.Windows.Forms.Application.DoEvents();

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -43,6 +44,10 @@ namespace OpalCalc.Tests
                 find<NumericUpDown>(form.notationForm, "roundPlace").Value = 2;
                 form.calculator.createAnswers("5/3");
                 Assert.Equal("1.67", form.calculator.answerWhole[0]);
+
+                // The global hotkey reads the same whether the key or the modifiers come first.
+                Assert.Equal("Ctrl+Alt+N", form.hotkeys._setHotKey("N, Control, Alt", () => { }));
+                Assert.Equal("Ctrl+Alt+N", form.hotkeys._setHotKey("Ctrl+Alt+N", () => { }));
             }
             finally
             {
@@ -95,6 +100,22 @@ namespace OpalCalc.Tests
                 // The help strip stays on the main strip's row, to its right, where the panel shows it.
                 Assert.Equal(main.Y, form.toolStrip3.Top);
                 Assert.True(form.toolStrip3.Left >= form.toolStrip1.Right);
+            }
+            finally
+            {
+                form.quitRoutine();
+            }
+        }
+
+        [Fact]
+        public void AnOwnFunctionWrittenWithASpaceBeforeItsBracketIsInsertedFromTheMenu()
+        {
+            Form1 form = TestSetup.StartForm("function hyp (a,b) { return Math.sqrt(a*a + b*b); }\r\n");
+            try
+            {
+                var menu = (ToolStripComboBox)typeof(Form1).GetField("dropOwnFunctions", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                menu.SelectedItem = "hyp";
+                Assert.Equal("hyp", form.rtbi.text);
             }
             finally
             {
