@@ -188,9 +188,9 @@ namespace OpalCalc
 
                     string line = k + separator + calculator.operators[k].help;
                     //Make sure they don't appear twice, like with ! and !=
-                    if (!dropBuiltinOperators.Items.Contains((object)line))
+                    if (!dropBuiltinOperators.Items.Contains(line))
                     {
-                        dropBuiltinOperators.Items.Add((object)line);
+                        dropBuiltinOperators.Items.Add(line);
                     }
                 }
                 //'showInMenu' false means don't show it in the menu under any circumstances
@@ -206,25 +206,25 @@ namespace OpalCalc
                     if (calculator.builtinFuncs[k].showInMenu)
                     {
                         s = s.Replace("()", "(...)");
-                        dropBuiltinFunctions.Items.Add((object)s);
+                        dropBuiltinFunctions.Items.Add(s);
                     }
                 }
 
                 foreach (string k in calculator.builtinSpecial)
                 {
                     //Make sure they don't appear twice
-                    if (!dropBuiltinSpecialVars.Items.Contains((object)k))
+                    if (!dropBuiltinSpecialVars.Items.Contains(k))
                     {
-                        dropBuiltinSpecialVars.Items.Add((object)k);
+                        dropBuiltinSpecialVars.Items.Add(k);
                     }
                 }
 
                 foreach (string k in calculator.builtinConstants.Keys)
                 {
                     //Make sure they don't appear twice
-                    if (!dropBuiltinConstants.Items.Contains((object)k))
+                    if (!dropBuiltinConstants.Items.Contains(k))
                     {
-                        dropBuiltinConstants.Items.Add((object)k);
+                        dropBuiltinConstants.Items.Add(k);
                     }
                 }
 
@@ -234,9 +234,9 @@ namespace OpalCalc
                     {
                         // Checks the constants list rather than the own units list, so a user unit
                         // sharing a name with a constant is left out.
-                        if (!dropBuiltinConstants.Items.Contains((object)k))
+                        if (!dropBuiltinConstants.Items.Contains(k))
                         {
-                            dropOwnUnits.Items.Add((object)k);
+                            dropOwnUnits.Items.Add(k);
                         }
                     }
                 }
@@ -257,24 +257,21 @@ namespace OpalCalc
                     string[] split = code.Split(sep, System.StringSplitOptions.RemoveEmptyEntries);
                     string line = split[0];
                     //Make sure they don't appear twice
-                    if (!dropOwnFunctions.Items.Contains((object)line))
+                    if (!dropOwnFunctions.Items.Contains(line))
                     {
-                        dropOwnFunctions.Items.Add((object)line);
+                        dropOwnFunctions.Items.Add(line);
                     }
                 }
             }
 
             foreach (string k in calculator.customStoredVars.Keys)
             {
-                string code = k;
-
-                if (code != null)
+                if (k != null)
                 {
-                    string line = code;
                     //Make sure they don't appear twice
-                    if (!dropOwnStoredVariables.Items.Contains((object)k))
+                    if (!dropOwnStoredVariables.Items.Contains(k))
                     {
-                        dropOwnStoredVariables.Items.Add((object)line);
+                        dropOwnStoredVariables.Items.Add(k);
                     }
                 }
             }
@@ -282,9 +279,9 @@ namespace OpalCalc
             foreach (string k in calculator.customTempVars.Keys)
             {
                 //Make sure they don't appear twice
-                if (!dropOwnTemporaryVariables.Items.Contains((object)k))
+                if (!dropOwnTemporaryVariables.Items.Contains(k))
                 {
-                    dropOwnTemporaryVariables.Items.Add((object)k);
+                    dropOwnTemporaryVariables.Items.Add(k);
                 }
             }
         }
