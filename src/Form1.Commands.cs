@@ -289,16 +289,16 @@ namespace OpalCalc
         //This really belongs to the menak, not here.
         private void dropBuiltinOperators_SelectedIndexChanged(object sender, EventArgs e)
         {
-            string function = dropBuiltinOperators.SelectedItem.ToString();
-            if (function == "" || function.Contains("Built-in operators"))
+            string item = dropBuiltinOperators.SelectedItem.ToString();
+            if (item == "" || item.Contains("Built-in operators"))
             {
                 return;
             }
 
             // Items are "operator help" strings, so the operator is everything before the first
             // space.
-            int space = function.IndexOf(' ');
-            string operatorName = function.Substring(0, space);
+            int space = item.IndexOf(' ');
+            string operatorName = item.Substring(0, space);
             rtbi.text = rtbi.text.Insert(rtbi.caret, operatorName);
             rtbi.surgery(rtbi.caret + operatorName.Length, true);
             dropCommands.HideDropDown();
@@ -329,12 +329,11 @@ namespace OpalCalc
         //This really belongs to the menak, not here.
         private void dropBuiltinSpecialVars_SelectedIndexChanged(object sender, EventArgs e)
         {
-            string function = dropBuiltinSpecialVars.SelectedItem.ToString();
-            if (function == "" || function.Contains("Built-in special vars"))
+            string specialvarName = dropBuiltinSpecialVars.SelectedItem.ToString();
+            if (specialvarName == "" || specialvarName.Contains("Built-in special vars"))
             {
                 return;
             }
-            string specialvarName = function;
             rtbi.text = rtbi.text.Insert(rtbi.caret, specialvarName);
             rtbi.surgery(rtbi.caret + specialvarName.Length, true);
             dropCommands.HideDropDown();
@@ -344,12 +343,11 @@ namespace OpalCalc
         //This really belongs to the menak, not here.
         private void dropBuiltinConstants_SelectedIndexChanged(object sender, EventArgs e)
         {
-            string function = dropBuiltinConstants.SelectedItem.ToString();
-            if (function == "" || function.Contains("Built-in constants"))
+            string constantName = dropBuiltinConstants.SelectedItem.ToString();
+            if (constantName == "" || constantName.Contains("Built-in constants"))
             {
                 return;
             }
-            string constantName = function;
             rtbi.text = rtbi.text.Insert(rtbi.caret, constantName);
             rtbi.surgery(rtbi.caret + constantName.Length, true);
             dropCommands.HideDropDown();
@@ -377,12 +375,11 @@ namespace OpalCalc
         //This really belongs to the menak, not here.
         private void dropOwnStoredVariables_SelectedIndexChanged(object sender, EventArgs e)
         {
-            string function = dropOwnStoredVariables.SelectedItem.ToString();
-            if (function == "" || function.Contains("Own stored variables"))
+            string storedvariableName = dropOwnStoredVariables.SelectedItem.ToString();
+            if (storedvariableName == "" || storedvariableName.Contains("Own stored variables"))
             {
                 return;
             }
-            string storedvariableName = function;
             rtbi.text = rtbi.text.Insert(rtbi.caret, storedvariableName);
             rtbi.surgery(rtbi.caret + storedvariableName.Length, true);
             dropCommands.HideDropDown();
@@ -392,12 +389,11 @@ namespace OpalCalc
         //This really belongs to the menak, not here.
         private void dropOwnTemporaryVariables_SelectedIndexChanged(object sender, EventArgs e)
         {
-            string function = dropOwnTemporaryVariables.SelectedItem.ToString();
-            if (function == "" || function.Contains("Own temporary variables"))
+            string temporaryVariableName = dropOwnTemporaryVariables.SelectedItem.ToString();
+            if (temporaryVariableName == "" || temporaryVariableName.Contains("Own temporary variables"))
             {
                 return;
             }
-            string temporaryVariableName = function;
             rtbi.text = rtbi.text.Insert(rtbi.caret, temporaryVariableName);
             rtbi.surgery(rtbi.caret + temporaryVariableName.Length, true);
             dropCommands.HideDropDown();
@@ -407,12 +403,11 @@ namespace OpalCalc
         //This really belongs to the menak, not here.
         private void dropOwnUnits_SelectedIndexChanged(object sender, EventArgs e)
         {
-            string function = dropOwnUnits.SelectedItem.ToString();
-            if (function == "" || function.Contains("Own stored units"))
+            string unitName = dropOwnUnits.SelectedItem.ToString();
+            if (unitName == "" || unitName.Contains("Own stored units"))
             {
                 return;
             }
-            string unitName = function;
             rtbi.text = rtbi.text.Insert(rtbi.caret, unitName);
             rtbi.surgery(rtbi.caret + unitName.Length, true);
             dropCommands.HideDropDown();
