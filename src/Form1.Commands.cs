@@ -1094,13 +1094,13 @@ namespace OpalCalc
             StringBuilder resultStr = new StringBuilder();
             string[] lines = (new ZlineReader(rtbi.text, false, false)).ToArray();
             int whitespaceColumnWidth = 0;
-            int mostRightWhitePosn = 0;
+            int tabWidth = 0;
             // In Spaces mode tabs are expanded to spaces, with a tab width equal to the number of
             // characters that fit in 48 pixels. For example with 8 pixel characters that is 6, so
             // a tab after 4 characters adds 2 spaces.
             if (printExportGapType == "Spaces") //Add extra 48 pixels for whitespace
             {
-                mostRightWhitePosn = (int)Math.Ceiling(48.0f / rtbi.charPixelWidth());
+                tabWidth = (int)Math.Ceiling(48.0f / rtbi.charPixelWidth());
                 for (int i = 0; i < lines.Length; i++)
                 {
                     int wcount = 0;
@@ -1112,7 +1112,7 @@ namespace OpalCalc
                         }
                         else
                         {
-                            int rem = mostRightWhitePosn - (wcount % mostRightWhitePosn);
+                            int rem = tabWidth - (wcount % tabWidth);
                             wcount += rem;
                         }
                     }
@@ -1158,7 +1158,7 @@ namespace OpalCalc
                         }
                         else
                         {
-                            rem = mostRightWhitePosn - (wcount % mostRightWhitePosn);
+                            rem = tabWidth - (wcount % tabWidth);
                             wcount += rem;
                             StringBuilder sb = new StringBuilder();
                             for (int k = 0; k < rem; k++)
