@@ -875,7 +875,7 @@ namespace OpalCalc
             // Text is split into lines here, but ls and answers are indexed by counting '\n' in
             // str, so answers must hold at least one entry per line or the scan below runs past
             // its end.
-            string[] lines = (new ZlineReader(str, false, false)).ToArray();
+            string[] lines = new ZlineReader(str, false, false).ToArray();
             int[] ls = new int[lines.Length];
             Graphics g = this.CreateGraphics();
             double twip = 1440.0 / g.DpiX;
@@ -916,7 +916,7 @@ namespace OpalCalc
             // DPI) and adds space times eight character widths, then scales by buffer. For example
             // at 96 DPI a twip factor of 15, an X of 401 and space 2 give (400*15 + 2*15*8)*1.05 =
             // (6000+240)*1.05 = 6552.
-            rmost = (int)((((rtb.GetPositionFromCharIndex(rind).X - 1) * twip) + (((double)(space) * twip) * 8)) * buffer);
+            rmost = (int)((((rtb.GetPositionFromCharIndex(rind).X - 1) * twip) + ((space * twip) * 8)) * buffer);
             j = 0;
             int[] tabs = new int[ls.Length];
             // Each line can record at most 100 tab stops; a line with more tab characters than
@@ -935,7 +935,7 @@ namespace OpalCalc
                     // Tab stop positions use a fixed factor of 15 twips per pixel rather than
                     // twip, which matches only a 96 DPI display.
                     tabidxs[j, tabs[j]] = (int)(((rtb.GetPositionFromCharIndex(k).X - 1) * 15) * buffer);
-                    tabsStr.Append((tabidxs[j, tabs[j]]).ToString() + " ");
+                    tabsStr.Append(tabidxs[j, tabs[j]].ToString() + " ");
                     tabs[j]++;
                 }
                 if (str[k] == '\n')
@@ -1092,7 +1092,7 @@ namespace OpalCalc
         public string accumulateQA()
         {
             StringBuilder resultStr = new StringBuilder();
-            string[] lines = (new ZlineReader(rtbi.text, false, false)).ToArray();
+            string[] lines = new ZlineReader(rtbi.text, false, false).ToArray();
             int whitespaceColumnWidth = 0;
             int tabWidth = 0;
             // In Spaces mode tabs are expanded to spaces, with a tab width equal to the number of
