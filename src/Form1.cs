@@ -256,7 +256,7 @@ namespace OpalCalc
             int i = 0;
             while (n >= 1)
             {
-                n = (Math.Log(n, b));
+                n = Math.Log(n, b);
                 ++i;
             }
 
@@ -274,8 +274,8 @@ namespace OpalCalc
 
             Program.debugStartup("Start of Form1_Load", Calculator.debugToDisk);
 
-            string rtbhtml = rtbi.ztextToRTF();
-            rtbi.writeRtfToInput(rtbhtml);
+            string rtf = rtbi.ztextToRTF();
+            rtbi.writeRtfToInput(rtf);
 
             Program.debugStartup("rtbi.ztextToRTF()", Calculator.debugToDisk);
 
@@ -305,7 +305,7 @@ namespace OpalCalc
                 resetFactoryDefaults();
                 Program.debugStartup("resetFactoryDefaults complete (defaultPrefs exists)", Calculator.debugToDisk);
 
-                string loadRes = (loadPreferences(calculator.userPath + @"defaultPrefs.txt"));
+                string loadRes = loadPreferences(calculator.userPath + @"defaultPrefs.txt");
                 Program.debugStartup("loadPreferences complete (defaultPrefs exists)", Calculator.debugToDisk);
 
                 // loadPreferences reports success as the string "true". Any other value is shown
@@ -523,14 +523,14 @@ namespace OpalCalc
             // line; the real size is put back by the \fs rewrite below.
             rtbo.Font = new System.Drawing.Font(rtbi.font, 1);//need 1 to set width and height to 0 for .Width calculation later on if one line only
             rtbo.Text = rtbi.formatAnswersToRichTextBox();
-            string y = rtbo.Rtf;
+            string rtf = rtbo.Rtf;
             // Every \fs size word in the RTF (not a font family word such as \fswiss) is forced to
             // the input's size, so all output runs match the input font. RTF counts \fs in
             // half-points, so a defaultFontSize of 28 is
             // written as \fs28 and shows at 14pt. The value is rounded first because \fs takes
             // only an integer.
-            y = Regex.Replace(y, @"\\fs[0-9]+", @"\fs" + Math.Round(rtbi.defaultFontSize));
-            rtbo.Rtf = y;
+            rtf = Regex.Replace(rtf, @"\\fs[0-9]+", @"\fs" + Math.Round(rtbi.defaultFontSize));
+            rtbo.Rtf = rtf;
 
             rtbi.scrollOutput();
 
