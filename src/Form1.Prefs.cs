@@ -25,7 +25,7 @@ namespace OpalCalc {
                     if (variable == "Hide/show Opalcalc hotkey") { calculator.hkcShowHide = Convert.ToBoolean(setting); }
                     if (variable == "Close window sends to tray") { calculator.closeToTray = Convert.ToBoolean(setting); }
                     if (variable == "Clear sheet when sent to tray") { calculator.clearToTray = Convert.ToBoolean(setting); }
-                    if (variable == "Global hotkey") { calculator.hkShowHide = Convert.ToString(setting); }
+                    if (variable == "Global hotkey") { calculator.hkShowHide = setting; }
                     if (variable == "Use PC symbols") { calculator.usePCsymbols = Convert.ToBoolean(setting); }
                     if (variable == "Use programmer syntax") { calculator.useProgrammerSyntax = Convert.ToBoolean(setting); }
                     if (variable == "Use modulus syntax") { calculator.useModulusSyntax = Convert.ToBoolean(setting); }
@@ -135,7 +135,7 @@ namespace OpalCalc {
                     if (variable == "Number notation : pad right") { calculator.mathCustomNotation.padright = Convert.ToInt32(setting); }
                     if (variable == "Number notation : pad symbol") { calculator.mathCustomNotation.padsymbol = Convert.ToChar(setting); }
                     if (variable == "Number notation : remove excess zeros") { calculator.mathCustomNotation.removeExcessZeros = Convert.ToBoolean(setting); }
-                    if (variable == "Number notation : add comma separator") { calculator.mathCustomNotation.tcomma = Convert.ToString(setting); }
+                    if (variable == "Number notation : add comma separator") { calculator.mathCustomNotation.tcomma = setting; }
                     if (variable == "Number notation : rounding mode") { calculator.mathCustomNotation.roundMode = setting; }
                     if (variable == "Number notation : rounding place") { calculator.mathCustomNotation.roundPlace = Convert.ToInt32(setting); }
                     if (variable == "Number notation : scientific decimal threshold") { calculator.mathCustomNotation.sciDecThreshold = Convert.ToInt32(setting); }
