@@ -449,9 +449,9 @@ namespace OpalCalc
         {
             // The three timings are read first, before workcompleted can change them, so the timer
             // line shows this pass's figures.
-            long z1time = rtbi.timerInParse;
-            long z2time = rtbi.timerInUpdate;
-            long z3time = rtbi.timerOutCalc;
+            long inParseTime = rtbi.timerInParse;
+            long inUpdateTime = rtbi.timerInUpdate;
+            long outCalcTime = rtbi.timerOutCalc;
 
 
             // Help text is shown once and then cleared, so it does not show again after the next
@@ -468,7 +468,7 @@ namespace OpalCalc
 
             if (rtbi.showTimers == true)
             {
-                Program.frm.liveHelp.Text = "InParse: " + z1time + "   InUpdate: " + z2time + "   OutCalc: " + z3time;
+                Program.frm.liveHelp.Text = "InParse: " + inParseTime + "   InUpdate: " + inUpdateTime + "   OutCalc: " + outCalcTime;
             }
 
             workcompleted();
