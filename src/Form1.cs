@@ -78,8 +78,8 @@ namespace OpalCalc
 
         const int WM_SETREDRAW = 11;
         const int WM_USER = 1024;
-        const int EM_GETEVENTMASK = (WM_USER + 59);
-        const int EM_SETEVENTMASK = (WM_USER + 69);
+        const int EM_GETEVENTMASK = WM_USER + 59;
+        const int EM_SETEVENTMASK = WM_USER + 69;
         private bool quit = false;
 
         [DllImport("user32.dll", CharSet = CharSet.Auto, ExactSpelling = true)]
