@@ -317,9 +317,8 @@ namespace OpalCalc
             if (calculator.userPath == "")
             {
                 str = Application.ExecutablePath;
-                int a;
-                a = str.LastIndexOf('\\');
-                str = str.Substring(0, a + 0);
+                int lastBackslash = str.LastIndexOf('\\');
+                str = str.Substring(0, lastBackslash);
             }
             else { str = calculator.userPath; }
 	        System.Diagnostics.Process process = new System.Diagnostics.Process();    
