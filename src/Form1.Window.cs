@@ -400,16 +400,16 @@ namespace OpalCalc
                 GetToken st = new GetToken(rtbi.Text, 0, "calc", true, '.', false);
                 st.previous(charIndex);
                 st.next(st.left);
-                string temp = st.token;
-                if(temp != null && temp != "")
+                string token = st.token;
+                if(token != null && token != "")
                 {
                     // The token is lowercased with the invariant culture so the help lookup does
                     // not depend on the user's locale.
-                    temp = temp.Trim().ToLower(CultureInfo.InvariantCulture);
-                    string tempo = calculator.convertTokenToHelp(temp);
+                    token = token.Trim().ToLower(CultureInfo.InvariantCulture);
+                    string help = calculator.convertTokenToHelp(token);
                     // An empty help result leaves the previous help text showing.
-                    if (tempo != "") { 
-                        liveHelp.Text = tempo; 
+                    if (help != "") { 
+                        liveHelp.Text = help; 
                     }
                 }
                 
