@@ -719,9 +719,8 @@ namespace OpalCalc
             else
             {
                 // recreate if deleted
-                string text = userFunctionsDefaultText;
                 MessageBox.Show(Program.frm, "File: " + calculator.userPath + "userFunctions.txt doesn't appear to exist. Recreating default file...");
-                File.WriteAllText(calculator.userPath + "userFunctions.txt", text);
+                File.WriteAllText(calculator.userPath + "userFunctions.txt", userFunctionsDefaultText);
                 try
                 {
                     Process.Start(calculator.userPath + "userFunctions.txt");
