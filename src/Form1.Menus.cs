@@ -346,7 +346,7 @@ namespace OpalCalc
 
         #endregion
 
-        #region Rate
+        #region Minimise
 
         private void minifyToolStripMenuItem_Click(object sender, EventArgs e)
         {
@@ -355,7 +355,7 @@ namespace OpalCalc
 
         #endregion
 
-        #region User unit drop-down boxes
+        #region Unit drop-down boxes
               
         /// <summary>
         /// Returns the first key whose entry has this display name and is marked as the default
@@ -698,7 +698,7 @@ namespace OpalCalc
         }
         #endregion
 
-        #region Ownload commands
+        #region User files
         /// <summary>
         /// A missing file is recreated from userFunctionsDefaultText before opening. That write
         /// sits outside the try, so an I/O error there is not caught by this handler.
