@@ -197,10 +197,10 @@ namespace OpalCalc
         {
             this.searchbox.Visible = false;
             string prefs = savePrefs();
-            string temp = "";
+            string path = "";
             // The empty path makes genericTextFileSave ask for a location. The chosen path is not
             // kept.
-            this.genericTextFileSave(prefs, ref temp, true, "Text", "txt");
+            this.genericTextFileSave(prefs, ref path, true, "Text", "txt");
         }
 
         private void loadPrefsAsToolStripMenuItem1_Click(object sender, EventArgs e)
