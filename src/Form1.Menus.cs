@@ -197,10 +197,10 @@ namespace OpalCalc
         {
             this.searchbox.Visible = false;
             string prefs = savePrefs();
-            string temp = "";
+            string path = "";
             // The empty path makes genericTextFileSave ask for a location. The chosen path is not
             // kept.
-            this.genericTextFileSave(prefs, ref temp, true, "Text", "txt");
+            this.genericTextFileSave(prefs, ref path, true, "Text", "txt");
         }
 
         private void loadPrefsAsToolStripMenuItem1_Click(object sender, EventArgs e)
@@ -346,7 +346,7 @@ namespace OpalCalc
 
         #endregion
 
-        #region Rate
+        #region Minimise
 
         private void minifyToolStripMenuItem_Click(object sender, EventArgs e)
         {
@@ -355,7 +355,7 @@ namespace OpalCalc
 
         #endregion
 
-        #region User unit drop-down boxes
+        #region Unit drop-down boxes
               
         /// <summary>
         /// Returns the first key whose entry has this display name and is marked as the default
@@ -698,7 +698,7 @@ namespace OpalCalc
         }
         #endregion
 
-        #region Ownload commands
+        #region User files
         /// <summary>
         /// A missing file is recreated from userFunctionsDefaultText before opening. That write
         /// sits outside the try, so an I/O error there is not caught by this handler.
@@ -719,9 +719,8 @@ namespace OpalCalc
             else
             {
                 // recreate if deleted
-                string text = userFunctionsDefaultText;
                 MessageBox.Show(Program.frm, "File: " + calculator.userPath + "userFunctions.txt doesn't appear to exist. Recreating default file...");
-                File.WriteAllText(calculator.userPath + "userFunctions.txt", text);
+                File.WriteAllText(calculator.userPath + "userFunctions.txt", userFunctionsDefaultText);
                 try
                 {
                     Process.Start(calculator.userPath + "userFunctions.txt");
