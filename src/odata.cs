@@ -11,16 +11,13 @@ namespace OpalCalc{
         /// true groups equal-precedence operators from the left, e.g. 2-3-4 is (2-3)-4; false
         /// groups them from the right.
         /// </summary>
-        public bool leftAssociative; // -1 means right-associative (true = left associative) (associativity=which order to do ***: 3.0**2.0**2.0 => 3.0**4.0 csharp, 3.0**2.0**2.0 => 9.0, left-assoc)
+        public bool leftAssociative;
 
-        /// <summary>
-        /// The dontTrimEnd argument is what sets unaryOp.
-        /// </summary>
-        public odata(string help=null, string doc=null, bool showInMenu=true, bool dontTrimEnd=false, int precedence=0, bool leftAssociative=true){
+        public odata(string help=null, string doc=null, bool showInMenu=true, bool unaryOp=false, int precedence=0, bool leftAssociative=true){
             this.help = help;
             this.doc = doc;           
             this.showInMenu = showInMenu;
-            this.unaryOp = dontTrimEnd;
+            this.unaryOp = unaryOp;
             this.precedence = precedence;
             this.leftAssociative = leftAssociative;
         }
