@@ -1,9 +1,9 @@
 namespace OpalCalc
 {
     /// <summary>Extra data carried by a token</summary>
-    /// <param name="degree">The polynomial degree for an operator with a polynomial
-    /// symbol</param>
-    /// <param name="specificType">specific type, used for polynomials for now</param>
+    /// <param name="degree">The power the unit is raised to, as 2 in
+    /// cm^2</param>
+    /// <param name="specificType">the unit's name, as cm</param>
     public class udata
     {
         #region Fields
