@@ -14,7 +14,7 @@ namespace OpalCalc {
         public string[] rpn;
         public string rpnString;
         public string diagString;
-        double[] d;
+        double[] values;
         string[] stack;
         int rpnIndex;
         public int rpnSize;
@@ -69,7 +69,7 @@ namespace OpalCalc {
             int MaxRPN = 1000;
             rpn = new string[MaxRPN];
             stack = new string[MaxRPN];
-            d = new double[MaxRPN];
+            values = new double[MaxRPN];
         }
 
         public static readonly Dictionary<string, string> citricAcid = new Dictionary<string, string>{
@@ -1060,37 +1060,37 @@ namespace OpalCalc {
 
                 if (ops.ContainsKey(t)) {
                     if (ops[t].binaryOp) {
-                        double val = process2(d[di - 2], d[di - 1], t);
+                        double val = process2(values[di - 2], values[di - 1], t);
                         di -= 2;
-                        d[di] = val;
+                        values[di] = val;
                         ++di;
                     }
                     else {
-                        double val = process1(d[di - 1], t);
+                        double val = process1(values[di - 1], t);
                         --di;
-                        d[di] = val;
+                        values[di] = val;
                         ++di;
                     }
                 }
                 else if (builtinFuncs.ContainsKey(t)) {
                     double val = 0;
                     if (builtinFuncs[t].numParams == 1) {
-                        val = process1(d[di - 1], t);
+                        val = process1(values[di - 1], t);
                     }
                     else if (builtinFuncs[t].numParams == 2) {
-                        val = process2(d[di - 2], d[di - 1], t);
+                        val = process2(values[di - 2], values[di - 1], t);
 
                     }
                     else if (builtinFuncs[t].numParams == 3) {
-                        val = process3(d[di - 3], d[di - 2], d[di - 1], t);
+                        val = process3(values[di - 3], values[di - 2], values[di - 1], t);
                     }
                     di -= builtinFuncs[t].numParams;
-                    d[di] = val;
+                    values[di] = val;
                     ++di;
                 }
                 else {
                     rpn[i] = rpn[i].Replace("⋿", "E");
-                    d[di] = Convert.ToDouble(rpn[i], CultureInfo.InvariantCulture);
+                    values[di] = Convert.ToDouble(rpn[i], CultureInfo.InvariantCulture);
                     ++di;
                 }
             }
@@ -1099,7 +1099,7 @@ namespace OpalCalc {
                 return "<error>";
             }
 
-            return "" + d[0];
+            return "" + values[0];
         }
 
         public string showAnsUnitsDictionaries(Dictionary<string, udata>[] ansUnits) {
