@@ -767,11 +767,9 @@ namespace OpalCalc {
                 popFromStackToOutput();
             }
 
-            var m = 0;
-
             s = new StringBuilder();
 
-            for (m = 0; m < rpnIndex; m++) {
+            for (int m = 0; m < rpnIndex; m++) {
                 s.Append(rpn[m] + ",");
             }
             rpnSize = rpnIndex;
@@ -801,8 +799,7 @@ namespace OpalCalc {
             for (int k = 1; k < 7; k++) {
                 sum += p[k] / (z + k);
             }
-            double ret = Math.Sqrt(2 * Math.PI) / z * (p[0] + sum) * Math.Pow(z + 5.5, z + 0.5) * Math.Pow(Math.E, -(z + 5.5));
-            return ret;
+            return Math.Sqrt(2 * Math.PI) / z * (p[0] + sum) * Math.Pow(z + 5.5, z + 0.5) * Math.Pow(Math.E, -(z + 5.5));
         }
 
         double sign(double n) {
@@ -896,7 +893,7 @@ namespace OpalCalc {
                 }
                 return -1;
             case "&&":
-                return (a > 0 && b > 0 ? 1 : -1);
+                return a > 0 && b > 0 ? 1 : -1;
             case "!=":
                 if (a != b) {
                     return 1;
@@ -1251,11 +1248,11 @@ namespace OpalCalc {
                 }
                 else if (builtinFuncs.ContainsKey(rpn[i])) {
 
-                    di -= (builtinFuncs[rpn[i]].numParams - 1);
+                    di -= builtinFuncs[rpn[i]].numParams - 1;
                 }
                 else if (customFuncs.ContainsKey(rpn[i])) {
 
-                    di -= (customFuncs[rpn[i]].numParams - 1);
+                    di -= customFuncs[rpn[i]].numParams - 1;
                 }
                 else {
                     if (units.ContainsKey(rpn[i])) {
