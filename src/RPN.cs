@@ -14,7 +14,7 @@ namespace OpalCalc {
         public string[] rpn;
         public string rpnString;
         public string diagString;
-        double[] d;
+        double[] values;
         string[] stack;
         int rpnIndex;
         public int rpnSize;
@@ -69,7 +69,7 @@ namespace OpalCalc {
             int MaxRPN = 1000;
             rpn = new string[MaxRPN];
             stack = new string[MaxRPN];
-            d = new double[MaxRPN];
+            values = new double[MaxRPN];
         }
 
         public static readonly Dictionary<string, string> citricAcid = new Dictionary<string, string>{
@@ -767,11 +767,9 @@ namespace OpalCalc {
                 popFromStackToOutput();
             }
 
-            var m = 0;
-
             s = new StringBuilder();
 
-            for (m = 0; m < rpnIndex; m++) {
+            for (int m = 0; m < rpnIndex; m++) {
                 s.Append(rpn[m] + ",");
             }
             rpnSize = rpnIndex;
@@ -801,8 +799,7 @@ namespace OpalCalc {
             for (int k = 1; k < 7; k++) {
                 sum += p[k] / (z + k);
             }
-            double ret = Math.Sqrt(2 * Math.PI) / z * (p[0] + sum) * Math.Pow(z + 5.5, z + 0.5) * Math.Pow(Math.E, -(z + 5.5));
-            return ret;
+            return Math.Sqrt(2 * Math.PI) / z * (p[0] + sum) * Math.Pow(z + 5.5, z + 0.5) * Math.Pow(Math.E, -(z + 5.5));
         }
 
         double sign(double n) {
@@ -896,7 +893,7 @@ namespace OpalCalc {
                 }
                 return -1;
             case "&&":
-                return (a > 0 && b > 0 ? 1 : -1);
+                return a > 0 && b > 0 ? 1 : -1;
             case "!=":
                 if (a != b) {
                     return 1;
@@ -1060,37 +1057,37 @@ namespace OpalCalc {
 
                 if (ops.ContainsKey(t)) {
                     if (ops[t].binaryOp) {
-                        double val = process2(d[di - 2], d[di - 1], t);
+                        double val = process2(values[di - 2], values[di - 1], t);
                         di -= 2;
-                        d[di] = val;
+                        values[di] = val;
                         ++di;
                     }
                     else {
-                        double val = process1(d[di - 1], t);
+                        double val = process1(values[di - 1], t);
                         --di;
-                        d[di] = val;
+                        values[di] = val;
                         ++di;
                     }
                 }
                 else if (builtinFuncs.ContainsKey(t)) {
                     double val = 0;
                     if (builtinFuncs[t].numParams == 1) {
-                        val = process1(d[di - 1], t);
+                        val = process1(values[di - 1], t);
                     }
                     else if (builtinFuncs[t].numParams == 2) {
-                        val = process2(d[di - 2], d[di - 1], t);
+                        val = process2(values[di - 2], values[di - 1], t);
 
                     }
                     else if (builtinFuncs[t].numParams == 3) {
-                        val = process3(d[di - 3], d[di - 2], d[di - 1], t);
+                        val = process3(values[di - 3], values[di - 2], values[di - 1], t);
                     }
                     di -= builtinFuncs[t].numParams;
-                    d[di] = val;
+                    values[di] = val;
                     ++di;
                 }
                 else {
                     rpn[i] = rpn[i].Replace("⋿", "E");
-                    d[di] = Convert.ToDouble(rpn[i], CultureInfo.InvariantCulture);
+                    values[di] = Convert.ToDouble(rpn[i], CultureInfo.InvariantCulture);
                     ++di;
                 }
             }
@@ -1099,7 +1096,7 @@ namespace OpalCalc {
                 return "<error>";
             }
 
-            return "" + d[0];
+            return "" + values[0];
         }
 
         public string showAnsUnitsDictionaries(Dictionary<string, udata>[] ansUnits) {
@@ -1251,11 +1248,11 @@ namespace OpalCalc {
                 }
                 else if (builtinFuncs.ContainsKey(rpn[i])) {
 
-                    di -= (builtinFuncs[rpn[i]].numParams - 1);
+                    di -= builtinFuncs[rpn[i]].numParams - 1;
                 }
                 else if (customFuncs.ContainsKey(rpn[i])) {
 
-                    di -= (customFuncs[rpn[i]].numParams - 1);
+                    di -= customFuncs[rpn[i]].numParams - 1;
                 }
                 else {
                     if (units.ContainsKey(rpn[i])) {
