@@ -462,11 +462,10 @@ namespace OpalCalc
             return false;
         }
 
-        // ====================================================================================
-        // DATE MODULE HOOK: every line for dates and times comes here (see isDateLine). The text
-        // has its label and comment removed; "name = ..." is kept for the module to assign. Set
-        // lineValue to the value (a vdata for ans, variables and totals) and return the answer.
-        // ====================================================================================
+        /// <summary>
+        /// The answer of a line for dates and times (see isDateLine), its '@' dropped; the text has
+        /// its label and comment removed, and "name = ..." is kept for DateCalc to assign. Sets lineValue.
+        /// </summary>
         string evaluateDateLine(string text)
         {
             int at = text.IndexOf('@');
