@@ -171,8 +171,7 @@ namespace OpalCalc
             int decimals = decimalsFor(a, 15);
             if (decimals > 0)
             {
-                string s = d.ToString("0." + new string('#', decimals), nf);
-                return s;
+                return d.ToString("0." + new string('#', decimals), nf);
             }
             return d.ToString("F0", nf);
         }
