@@ -136,7 +136,6 @@ namespace OpalCalc
             string name = f.readableCode.Substring(0, f.readableCode.IndexOf('('));
             List<string> names = new List<string>(f.parameters.Keys);
             Dictionary<string, vdata> saved = customTempVars;
-            int savedValues = values.Count;
             customTempVars = new Dictionary<string, vdata>(saved, saved.Comparer);
             translating = true;
             translationFailed = false;
