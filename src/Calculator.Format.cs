@@ -140,7 +140,7 @@ namespace OpalCalc
 
         /// <summary>
         /// digits significant digits with grouping, or the exponent form at or above 10^major and
-        /// below 10^-minor.
+        /// below 10^-(minor-1).
         /// </summary>
         static string significant(double d, int digits, int major, int minor, bool grouping, NumberFormatInfo nf)
         {
