@@ -877,7 +877,7 @@ namespace OpalCalc
             return showNumber(v.number) + " " + v.unit;
         }
 
-        /// <summary>A span as [-][d.]hh:mm:ss, the day part after the point symbol.</summary>
+        /// <summary>A span as [-][d.]hh:mm:ss, the point symbol after the day part.</summary>
         string spanText(double seconds, bool withSeconds)
         {
             long s = (long)Math.Truncate(Math.Round(seconds, 3));
