@@ -140,7 +140,7 @@ namespace OpalCalc
 
         /// <summary>
         /// digits significant digits with grouping, or the exponent form at or above 10^major and
-        /// below 10^-minor.
+        /// below 10^-(minor-1).
         /// </summary>
         static string significant(double d, int digits, int major, int minor, bool grouping, NumberFormatInfo nf)
         {
@@ -171,8 +171,7 @@ namespace OpalCalc
             int decimals = decimalsFor(a, 15);
             if (decimals > 0)
             {
-                string s = d.ToString("0." + new string('#', decimals), nf);
-                return s;
+                return d.ToString("0." + new string('#', decimals), nf);
             }
             return d.ToString("F0", nf);
         }
