@@ -7,8 +7,7 @@ namespace OpalCalc{
 		/// </summary>
 		public static double norm5(double n, double oldStart, double oldEnd, double newStart, double newEnd){
 			// norm5(25, 0, 50, 0, 100) gives 50. If oldStart equals oldEnd, this divides by zero.
-			double r = (newEnd - newStart) * (n - oldStart) / (oldEnd - oldStart) + newStart;
-			return r;
+			return (newEnd - newStart) * (n - oldStart) / (oldEnd - oldStart) + newStart;
 		}
 	}
 }
