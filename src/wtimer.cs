@@ -11,10 +11,10 @@ namespace OpalCalc{
         /// <summary>
         /// Resets first, so the returned text is the milliseconds spent on all iterations together.
         /// </summary>
-        public string FunctionTimer(Action FunctionName, int iterations=1){
+        public string FunctionTimer(Action function, int iterations=1){
             _reset();
             for (int i=0; i<iterations; i++){
-                FunctionName();
+                function();
             }
             return this.ToString();
         }
