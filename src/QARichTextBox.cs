@@ -13,7 +13,7 @@ namespace OpalCalc
         private const int WM_MOUSEWHEEL = 522;
 
         /// <summary>zoom factor message</summary>
-        private const uint EM_SETZOOM = 1245 + 4;
+        private const uint EM_SETZOOM = 1249;
 
         /// <summary>handle for the module</summary>
         private static System.IntPtr moduleHandle;
