@@ -11,8 +11,8 @@ namespace OpalCalc
         // The same values as Form1 declares.
         const int WM_SETREDRAW = 11;
         const int WM_USER = 1024;
-        const int EM_GETEVENTMASK = (WM_USER + 59);
-        const int EM_SETEVENTMASK = (WM_USER + 69);
+        const int EM_GETEVENTMASK = WM_USER + 59;
+        const int EM_SETEVENTMASK = WM_USER + 69;
 
         [DllImport("user32.dll")]
         static extern IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
