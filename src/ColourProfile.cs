@@ -34,8 +34,7 @@ namespace OpalCalc
 			// Components are scaled by 255 and cast to byte with no clamping, so a channel above
 			// 1.0 (for example 2 or 1.25 in some themes) overflows instead of saturating at 255;
 			// values reaching here should already be in 0..1.
-			Color result=Color.FromArgb((byte)(c.Red*255),(byte)(c.Green*255),(byte)(c.Blue*255));
-			return result;
+			return Color.FromArgb((byte)(c.Red*255),(byte)(c.Green*255),(byte)(c.Blue*255));
 		}
 		/// <summary>
 		/// Adjusts the saturation in place around the luminance. A saturation of 0 leaves the
@@ -73,15 +72,14 @@ namespace OpalCalc
 			x.Green=(double)c.G/255.0;
 			x.Blue=(double)c.B/255.0;
 			saturate(ref x,saturation);
-			// The cast truncates rather than rounds, so even saturation 0 can lower a channel by
-			// one when the division by 255 does not round-trip exactly.
-			int result0=(int)(x.Red*255);
-			if(result0>255) result0=255;
-			int result1=(int)(x.Green*255);
-			if(result1>255) result1=255;
-			int result2=(int)(x.Blue*255);
-			if(result2>255) result2=255;
-			c=Color.FromArgb(result0,result1, result2);
+			// The cast truncates rather than rounds.
+			int red=(int)(x.Red*255);
+			if(red>255) red=255;
+			int green=(int)(x.Green*255);
+			if(green>255) green=255;
+			int blue=(int)(x.Blue*255);
+			if(blue>255) blue=255;
+			c=Color.FromArgb(red,green, blue);
 		}	
 		/// <summary>
 		/// Unknown scheme names fall through every branch, leaving the previous colours in place.
