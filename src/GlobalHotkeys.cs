@@ -97,7 +97,6 @@ namespace OpalCalc
 		// used when able to specify control, alt etc. separately
 		public bool _setHotKey(Modifier mod, Keys key, Action func, bool unsetOldHotkeysWhichUseSameFunction = true)
 		{
-			string funcName = func.Method.Name;
 			string hotkeyKey = mod.ToString() + key.ToString();
 
 			// Functions are matched by method name, not by delegate identity, so two delegates
@@ -131,14 +130,14 @@ namespace OpalCalc
 
 		public bool _unsetAllHotKeys()
 		{
-			bool success2 = true;
+			bool allUnregistered = true;
 			bool success;
 
 			foreach (string k in hotkeys.Keys.ToArray())
 			{
 				success = UnregisterHotKey(this.Handle, hotkeys[k].Id);
 				if (!success)
-					success2 = false;
+					allUnregistered = false;
 				// The entry is dropped even if unregistering fails; the result is false if any
 				// unregister call failed.
 				hotkeys.Remove(k);
@@ -146,7 +145,7 @@ namespace OpalCalc
 
 			ID = 15000;
 
-			return success2;
+			return allUnregistered;
 
 		}
 
@@ -168,9 +167,7 @@ namespace OpalCalc
 				return false;
 			}
 
-			bool success = _unSetHotKey(mod, key);
-
-			return success;
+			return _unSetHotKey(mod, key);
 		}
 
 		public bool _unSetHotKey(Modifier mod, Keys key)
