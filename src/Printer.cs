@@ -91,19 +91,19 @@ namespace OpalCalc
             public STRUCT_CHARRANGE chrg;
         }
 
-        /// <summary>rectangle structure for CharacterRange</summary>
+        /// <summary>rectangle structure for FormatRange, in twips</summary>
         private struct STRUCT_RECT
         {
-            /// <summary>left char position</summary>
+            /// <summary>left edge</summary>
             public int left;
 
-            /// <summary>top char position</summary>
+            /// <summary>top edge</summary>
             public int top;
 
-            /// <summary>right char position</summary>
+            /// <summary>right edge</summary>
             public int right;
 
-            /// <summary>bottom char position</summary>
+            /// <summary>bottom edge</summary>
             public int bottom;
         }
 
@@ -187,7 +187,7 @@ namespace OpalCalc
         /// <param name="e">The print page event</param>
         /// <param name="charFrom">The first character in the page</param>
         /// <param name="charTo">The number of the last character</param>
-        /// <returns>The los character in the page</returns>
+        /// <returns>The first character of the next page</returns>
         private int FormatRange(bool measureOnly,
                                 PrintPageEventArgs e,
                                 int charFrom,
