@@ -18,7 +18,7 @@ namespace OpalCalc
         List<Action> loaders = new List<Action>();
 
         // Read each time: resetting the defaults replaces the calculator's notation object.
-        CustomNotation n
+        CustomNotation custom
         {
             get { return calculator.mathCustomNotation; }
         }
@@ -35,18 +35,18 @@ namespace OpalCalc
             MaximizeBox = false;
             StartPosition = FormStartPosition.CenterParent;
 
-            addChoice("notation", "Notation", notations, () => n.notation, v => n.notation = v);
-            addChoice("roundMode", "Rounding", roundModes, () => n.roundMode, v => n.roundMode = v);
-            addNumber("roundPlace", "Round to decimal places", 0, 28, () => n.roundPlace, v => n.roundPlace = v);
-            addCheck("removeExcessZeros", "Remove trailing zeros", () => n.removeExcessZeros, v => n.removeExcessZeros = v);
-            addText("tcomma", "Thousands separator (empty: none)", 3, () => n.tcomma, v => n.tcomma = v);
-            addCheck("paddingMaj", "Pad the whole part", () => n.paddingMaj, v => n.paddingMaj = v);
-            addNumber("padleft", "Whole part digits", 0, 40, () => n.padleft, v => n.padleft = v);
-            addCheck("paddingDec", "Pad the decimals", () => n.paddingDec, v => n.paddingDec = v);
-            addNumber("padright", "Decimal digits", 0, 40, () => n.padright, v => n.padright = v);
-            addText("padsymbol", "Pad with", 1, () => n.padsymbol.ToString(), v => { if (v.Length == 1) { n.padsymbol = v[0]; } });
-            addNumber("sciDecThreshold", "Exponent form below 1E-", 0, 300, () => n.sciDecThreshold, v => n.sciDecThreshold = v);
-            addNumber("sciMajThreshold", "Exponent form from 1E+", 0, 300, () => n.sciMajThreshold, v => n.sciMajThreshold = v);
+            addChoice("notation", "Notation", notations, () => custom.notation, v => custom.notation = v);
+            addChoice("roundMode", "Rounding", roundModes, () => custom.roundMode, v => custom.roundMode = v);
+            addNumber("roundPlace", "Round to decimal places", 0, 28, () => custom.roundPlace, v => custom.roundPlace = v);
+            addCheck("removeExcessZeros", "Remove trailing zeros", () => custom.removeExcessZeros, v => custom.removeExcessZeros = v);
+            addText("tcomma", "Thousands separator (empty: none)", 3, () => custom.tcomma, v => custom.tcomma = v);
+            addCheck("paddingMaj", "Pad the whole part", () => custom.paddingMaj, v => custom.paddingMaj = v);
+            addNumber("padleft", "Whole part digits", 0, 40, () => custom.padleft, v => custom.padleft = v);
+            addCheck("paddingDec", "Pad the decimals", () => custom.paddingDec, v => custom.paddingDec = v);
+            addNumber("padright", "Decimal digits", 0, 40, () => custom.padright, v => custom.padright = v);
+            addText("padsymbol", "Pad with", 1, () => custom.padsymbol.ToString(), v => { if (v.Length == 1) { custom.padsymbol = v[0]; } });
+            addNumber("sciDecThreshold", "Exponent form below 1E-", 0, 300, () => custom.sciDecThreshold, v => custom.sciDecThreshold = v);
+            addNumber("sciMajThreshold", "Exponent form from 1E+", 0, 300, () => custom.sciMajThreshold, v => custom.sciMajThreshold = v);
 
             Activated += (sender, e) => setFormFields();
             setFormFields();
