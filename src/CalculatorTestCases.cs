@@ -723,8 +723,8 @@ namespace OpalCalc
         /// <summary>
         /// Run with case-sensitive names. A name read with any casing other than the one it was
         /// assigned with shows "", as "citesting" does after "CITESTING = 5". The second block
-        /// expects "citest" to read 10 before the block assigns it, so it depends on state left by
-        /// rows run before this table. After "citest = 10" and "Citest = 11", the three spellings
+        /// expects "citest" to read 10 before the block assigns it, as the sheet is passed over again
+        /// until its answers settle. After "citest = 10" and "Citest = 11", the three spellings
         /// hold separate values: 10, 5 and 11.
         /// </summary>
         public static readonly Dictionary<string, string> caseSensitiveSums = new Dictionary<string, string>
