@@ -62,7 +62,7 @@ namespace OpalCalc.Tests
 
         /// <summary>
         /// The culture a table names. Mono's abbreviated day and month names for ru-RU, da-DK and
-        /// es-ES differ from the tables' (shared/NOTES.md), so those get the tables' names; "es-ES."
+        /// es-ES differ from the tables', so those get the tables' names; "es-ES."
         /// is es-ES with "." as its time separator.
         /// </summary>
         static CultureInfo culture(string name)
@@ -104,7 +104,7 @@ namespace OpalCalc.Tests
             // The answer is 4¹⁵ alone: the other terms, (54)⁵ and [54]⁵ among them, would have to
             // come to nothing, which no rule of the other rows gives.
             { "sulphuricAcid|5⁻⁵ + 4¹⁵ - m⁵ + (54)⁵ + [54]⁵", "4¹⁵ alone" },
-            // 17 digits that are not 2^-60's (8.6736173798840355E-19): the original host's rounding.
+            // 17 digits that are not 2^-60's (8.6736173798840355E-19).
             { "notationAccurate|2^-60", "not the value's digits" },
             // "£^2/ft2" is no unit of the sum (ft2 is none, and the pound's power is 1), and
             // "n as £" in the same table shows a plain £6.00.

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace OpalCalc.Tests
 {
-    /// <summary>Dates, times and spans after '@'. Run with TZ=Europe/London (see shared/NOTES.md).</summary>
+    /// <summary>Dates, times and spans after '@'. Run with TZ=Europe/London.</summary>
     public class DateTests : IDisposable
     {
         readonly CultureInfo oldCulture = Thread.CurrentThread.CurrentCulture;
