@@ -286,7 +286,7 @@ namespace OpalCalc
             }
         }
 
-        //This really belongs to the menak, not here.
+        //This really belongs to the menu, not here.
         private void dropBuiltinOperators_SelectedIndexChanged(object sender, EventArgs e)
         {
             string item = dropBuiltinOperators.SelectedItem.ToString();
@@ -307,7 +307,7 @@ namespace OpalCalc
             dropBuiltinOperators.SelectedIndex = 0;
         }
 
-        //This really belongs to the menak, not here.
+        //This really belongs to the menu, not here.
         private void dropBuiltinFunctions_SelectedIndexChanged(object sender, EventArgs e)
         {
             string function = dropBuiltinFunctions.SelectedItem.ToString();
@@ -326,7 +326,7 @@ namespace OpalCalc
             dropBuiltinFunctions.SelectedIndex = 0;
         }
 
-        //This really belongs to the menak, not here.
+        //This really belongs to the menu, not here.
         private void dropBuiltinSpecialVars_SelectedIndexChanged(object sender, EventArgs e)
         {
             string specialvarName = dropBuiltinSpecialVars.SelectedItem.ToString();
@@ -340,7 +340,7 @@ namespace OpalCalc
             dropBuiltinSpecialVars.SelectedIndex = 0;
         }
 
-        //This really belongs to the menak, not here.
+        //This really belongs to the menu, not here.
         private void dropBuiltinConstants_SelectedIndexChanged(object sender, EventArgs e)
         {
             string constantName = dropBuiltinConstants.SelectedItem.ToString();
@@ -354,7 +354,7 @@ namespace OpalCalc
             dropBuiltinConstants.SelectedIndex = 0;
         }
 
-        //This really belongs to the menak, not here.
+        //This really belongs to the menu, not here.
         private void dropOwnFunctions_SelectedIndexChanged(object sender, EventArgs e)
         {
             string function = dropOwnFunctions.SelectedItem.ToString();
@@ -372,7 +372,7 @@ namespace OpalCalc
             dropOwnFunctions.SelectedIndex = 0;
         }
 
-        //This really belongs to the menak, not here.
+        //This really belongs to the menu, not here.
         private void dropOwnStoredVariables_SelectedIndexChanged(object sender, EventArgs e)
         {
             string storedvariableName = dropOwnStoredVariables.SelectedItem.ToString();
@@ -386,7 +386,7 @@ namespace OpalCalc
             dropOwnStoredVariables.SelectedIndex = 0;
         }
 
-        //This really belongs to the menak, not here.
+        //This really belongs to the menu, not here.
         private void dropOwnTemporaryVariables_SelectedIndexChanged(object sender, EventArgs e)
         {
             string temporaryVariableName = dropOwnTemporaryVariables.SelectedItem.ToString();
@@ -400,7 +400,7 @@ namespace OpalCalc
             dropOwnTemporaryVariables.SelectedIndex = 0;
         }
 
-        //This really belongs to the menak, not here.
+        //This really belongs to the menu, not here.
         private void dropOwnUnits_SelectedIndexChanged(object sender, EventArgs e)
         {
             string unitName = dropOwnUnits.SelectedItem.ToString();
