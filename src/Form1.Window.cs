@@ -465,7 +465,6 @@ namespace OpalCalc
                 // searches from 0. A result of -1 means the first line, and leftIndex + 1 then
                 // gives 0.
                 int leftIndex = rtbo.Text.LastIndexOf('\n', (charIndex-1)>=0 ? charIndex-1 : 0);
-                if(leftIndex==-1) { leftIndex = -1; }
                 int rightIndex = rtbo.Text.IndexOf('\n', charIndex);
                 // The last line has no trailing newline, so it ends at the text length. For
                 // example, with text "2\n5" and the pointer at index 2, left is 1, right is 3 and
